@@ -13,7 +13,7 @@ public class AnimalEquipItem : MonoBehaviour
     {
         if (other.CompareTag("Player"))
         {
-            Player_Inventory.Instance.EquipAnimalForm(Player_Inventory.AttackStyleType.Light, "Onça-pintada");
+            Player_Inventory.Instance.EquipAnimalForm(attackType, animalToEquip);
             Debug.Log($"{animalToEquip} equipado para {attackType}!");
             // Destroying the pickup right after the first player contact makes it collectable only
             // once.

@@ -11,7 +11,7 @@ public class AnimalUnlockItem : MonoBehaviour
     {
         if (other.CompareTag("Player"))
         {
-            Player_Inventory.Instance.UnlockAnimal("Onça-pintada");
+            Player_Inventory.Instance.UnlockAnimal(animalToUnlock);
             Debug.Log($"{animalToUnlock} desbloqueado!");
             // Removed on first player contact, so the unlock runs once per pickup.
             Destroy(gameObject);

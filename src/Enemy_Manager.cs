@@ -48,6 +48,7 @@ public class Enemy_Manager : MonoBehaviour
     protected float walkPointRange;
     protected bool isDashing;
     protected float lastHitTime;
+    protected bool isDead;
 
     [Header("Detecção")]
     public LayerMask whatIsGround;
@@ -122,8 +123,8 @@ public class Enemy_Manager : MonoBehaviour
             case EnemyState.Attack: Attack(); break;
         }
 
-        // This second death check runs every frame. Because Destroy is deferred, Die can run again
-        // in the same frame, repeating the XP gain and drops.
+        // This second death check runs every frame. Destroy is deferred, so Die guards itself
+        // with isDead to give the XP gain and drops once.
         if(health <= 0)
         {
             Die();
@@ -247,6 +248,9 @@ public class Enemy_Manager : MonoBehaviour
 
     protected virtual void Die()
     {
+        if (isDead) return;
+        isDead = true;
+
         Debug.Log($"{gameObject.name} morreu.");
         Player_Manager.instance.GainXP(xpDrop);
         DropMaterials();

@@ -207,10 +207,11 @@ public class Phase4
 
         Debug.Log($"🏁 Dash concluído até {currentWaypointIndex}");
 
-        // Spawna inimigos
-        var spawnManager = new SpawningState(boss, null);
+        // Spawna inimigos: each call gets its own SpawningState, since StartSpawning stops the
+        // sequence before it
         for (int i = 0; i < currentEnemyCount; i++)
         {
+            var spawnManager = new SpawningState(boss, null);
             spawnManager.StartSpawning();
         }
     }

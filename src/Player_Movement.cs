@@ -122,6 +122,11 @@ public class Player_Movement : MonoBehaviour
         // Rotaciona para o espaço isométrico
         moveDir = Quaternion.Euler(0f, isometricAngle, 0f) * inputDir;
 
+        if (Input.GetKeyDown(KeyCode.Space) && canJump && controller.isGrounded)
+        {
+            Jump();
+        }
+
         HandleMovement();
         HandleGravity();
 
@@ -144,8 +149,9 @@ public class Player_Movement : MonoBehaviour
             return; // Ignora movimento se CharacterController estiver desativado
 
         // Uses fixedDeltaTime while running in Update, so distance per frame does not scale with
-        // frame rate; at speed 7 and the default 0.02 step this is 0.14 units per frame.
-        Vector3 finalMove = moveDir.normalized * speed * Time.fixedDeltaTime;
+        // frame rate; at Player_Manager's speed 5 and the default 0.02 step this is 0.1 units per
+        // frame.
+        Vector3 finalMove = moveDir.normalized * Player_Manager.instance.Speed * Time.fixedDeltaTime;
 
         if (!controller.isGrounded)
         {

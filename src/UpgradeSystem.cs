@@ -32,6 +32,18 @@ public class UpgradeSystem : MonoBehaviour
     private bool isUpgradeZone = false; // Flag que controla se o jogador está na área de upgrade
     private bool isCanvasOpen = false;  // Flag que controla se o Canvas está aberto
 
+    void Awake()
+    {
+        if (Instance == null)
+        {
+            Instance = this;
+        }
+        else
+        {
+            Destroy(gameObject);
+        }
+    }
+
     void Start()
     {
         upgradeCanvas.SetActive(false);  // Começa com o canvas fechado
