@@ -122,18 +122,23 @@ namespace UnityEngine
             }
             coroutines.RemoveAll(c => c.done);
 
-            foreach (var entry in new List<(Object target, float due)>(destroys))
-            {
-                if (entry.due > Time.time) continue;
-                destroys.Remove(entry);
-                DestroyNow(entry.target);
-            }
+            DestroyDue();
 
             if (pendingScene >= 0)
             {
                 int index = pendingScene;
                 pendingScene = -1;
                 Load(index);
+            }
+        }
+
+        private static void DestroyDue()
+        {
+            foreach (var entry in new List<(Object target, float due)>(destroys))
+            {
+                if (entry.due > Time.time) continue;
+                destroys.Remove(entry);
+                DestroyNow(entry.target);
             }
         }
 
@@ -169,6 +174,8 @@ namespace UnityEngine
             {
                 if (!go.destroyed && !go.IsPrefab && go.activeInHierarchy) AwakeAll(go);
             }
+            // What the scene's Awake calls destroyed goes before any Start runs.
+            DestroyDue();
         }
 
         internal static void Register(GameObject go) => objects.Add(go);

@@ -211,13 +211,15 @@ namespace UnityEngine
             }
 
             Vector3 side = new Vector3(offset.x, 0f, offset.z);
+            // A body sunk into a floor is lifted back onto it rather than pushed out sideways.
+            float reach = Math.Max(body.foot + StepHeight, (body.foot + body.head) * 0.5f);
             if (walls)
             {
                 for (int pass = 0; pass < 3; pass++)
                 {
                     foreach (Shape solid in solids)
                     {
-                        if (solid.Top <= body.foot + StepHeight || solid.Bottom >= body.head) continue;
+                        if (solid.Top <= reach || solid.Bottom >= body.head) continue;
                         if (solid.Flat(body.center + side, body.radius, out Vector3 push)) side += push;
                     }
                 }
@@ -231,7 +233,7 @@ namespace UnityEngine
                 foreach (Shape solid in solids)
                 {
                     float top = solid.Top;
-                    if (top > body.foot + StepHeight || top <= ground) continue;
+                    if (top > reach || top <= ground) continue;
                     if (solid.Flat(body.center + side, body.radius, out Vector3 push) && push.magnitude > 1e-3f) ground = top;
                 }
                 if (body.foot + rise <= ground + GroundSnap)
