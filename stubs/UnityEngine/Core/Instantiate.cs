@@ -89,7 +89,7 @@ namespace UnityEngine
                 bool engineType = t.Assembly == engine;
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsNotSerialized || field.IsInitOnly) continue;
+                    if (field.IsDefined(typeof(NonSerializedAttribute)) || field.IsInitOnly) continue;
                     if (!engineType && !field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) continue;
                     field.SetValue(to, Remap(field.GetValue(from), map));
                 }
@@ -125,7 +125,7 @@ namespace UnityEngine
             {
                 return Activator.CreateInstance(type, value);
             }
-            if (type.IsClass && type.IsSerializable)
+            if (type.IsClass && type.IsDefined(typeof(SerializableAttribute)))
             {
                 object copy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
                 for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
