@@ -12,8 +12,8 @@ public static partial class Scenes
     static void TribeScene()
     {
         Box(Obj("Ground", null, new Vector3(0f, -0.5f, 0f)), new Vector3(200f, 1f, 200f), "Ground");
-        Obj("Spawn0").AddComponent<SpawPoint>().ID = 0;
         Obj("Spawn1", null, new Vector3(0f, 0f, 11f)).AddComponent<SpawPoint>().ID = 1;
+        Obj("Spawn0").AddComponent<SpawPoint>().ID = 0;
         GameObject player = Player(Vector3.zero);
         PauseMenu();
 
