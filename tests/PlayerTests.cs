@@ -5,6 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 using Style = Player_Inventory.AttackStyleType;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class PlayerTests
 {
     static Transform Player => Player_Manager.instance.transform;
