@@ -99,7 +99,7 @@ public static class Host
     public static string Show(string name)
     {
         List<GameObject> found = FindAll(name);
-        if (found.Count == 0) return name + ": not shown";
+        if (found.Count == 0) return name + ": not shown (inactive or absent)";
         GameObject go = found[0];
         StringBuilder s = new StringBuilder(name + ": active, at " + go.transform.position);
         TMP_Text text = go.GetComponent<TMP_Text>();

@@ -11,13 +11,11 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return owner; } internal set { owner = value; } }
         public Transform transform => owner.transform;
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public override string name { get { return owner.name; } set { owner.name = value; } }
 
         public bool CompareTag(string tag) => owner.CompareTag(tag);
         public T GetComponent<T>() => owner.GetComponent<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => owner.GetComponentInParent<T>();
 
         /// <summary>The engine's own work on this component, once a frame while its object is active.</summary>

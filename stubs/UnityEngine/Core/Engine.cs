@@ -31,9 +31,6 @@ namespace UnityEngine
         /// <summary>Registers a scene in build order, with the code that makes its objects.</summary>
         public static void AddScene(string name, Action build) => scenes.Add((name, build));
 
-        internal static int SceneCount => scenes.Count;
-        internal static string SceneName(int index) => index >= 0 && index < scenes.Count ? scenes[index].name : "";
-
         internal static int SceneIndex(string name) => scenes.FindIndex(s => s.name == name);
 
         /// <summary>Destroys every object and forgets scenes, time and keys, for a fresh start.</summary>

@@ -16,8 +16,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -41,7 +39,6 @@ namespace UnityEngine
         }
 
         public Transform transform => ownTransform;
-        public GameObject gameObject => this;
         public bool activeSelf => activeFlag;
         public bool activeInHierarchy => activeFlag && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         internal GameObject Root => transform.root.gameObject;

@@ -8,8 +8,6 @@ namespace UnityEngine
         private static readonly System.Collections.Generic.Dictionary<string, int> added = new System.Collections.Generic.Dictionary<string, int>();
         private int mask;
 
-        public int value { get { return mask; } set { mask = value; } }
-
         public static implicit operator int(LayerMask layerMask) => layerMask.mask;
         public static implicit operator LayerMask(int intVal) => new LayerMask { mask = intVal };
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum FindObjectsSortMode { None, InstanceID }
+    public enum FindObjectsSortMode { None }
 
     /// <summary>Base of every engine object; a destroyed object compares equal to null.</summary>
     public class Object
@@ -43,7 +43,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original, null, false, Vector3.zero, Quaternion.identity);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Instantiate(original, parent, false, Vector3.zero, Quaternion.identity);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Engine.Instantiate(original, null, true, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Engine.Instantiate(original, parent, true, position, rotation);
 
         public static T FindFirstObjectByType<T>() where T : Object
         {

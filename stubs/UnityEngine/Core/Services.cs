@@ -125,7 +125,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public int buildIndex { get; internal set; }
-        public string name { get; internal set; }
     }
 
     /// <summary>Scenes are loaded at the end of the frame from the host's build list.</summary>
@@ -133,6 +132,6 @@ namespace UnityEngine.SceneManagement
     {
         public static void LoadScene(string sceneName) => Engine.RequestScene(Engine.SceneIndex(sceneName));
         public static void LoadScene(int sceneBuildIndex) => Engine.RequestScene(sceneBuildIndex);
-        public static Scene GetActiveScene() => new Scene { buildIndex = Engine.activeScene, name = Engine.SceneName(Engine.activeScene) };
+        public static Scene GetActiveScene() => new Scene { buildIndex = Engine.activeScene };
     }
 }

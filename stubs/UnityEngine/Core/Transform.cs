@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
+    public enum Space { World }
 
     /// <summary>Position, rotation and scale, relative to the parent; children move and turn with it.</summary>
     public class Transform : Component, IEnumerable
@@ -17,7 +17,6 @@ namespace UnityEngine
         internal Vector3 scale = Vector3.one;
 
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
-        public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
         public Vector3 localScale { get { return scale; } set { scale = value; } }
         public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
@@ -33,10 +32,9 @@ namespace UnityEngine
             set { localRot = parentTransform == null ? value : Inverse(parentTransform.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+        public Vector3 eulerAngles => rotation.eulerAngles;
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public Transform parent { get { return parentTransform; } set { SetParent(value); } }
         internal Transform root => parentTransform == null ? this : parentTransform.root;

@@ -35,7 +35,6 @@ namespace UnityEngine
         public static Color cyan => new Color(0f, 1f, 1f, 1f);
         public static Color magenta => new Color(1f, 0f, 1f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
-        public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
         public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         /// <summary>Channel-wise interpolation with t clamped to 0..1.</summary>
@@ -47,9 +46,6 @@ namespace UnityEngine
 
         /// <summary>Every channel, alpha too, scaled (e.g. emission intensity).</summary>
         public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
-
-        /// <summary>Channel-wise product (tinting).</summary>
-        public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
 
         /// <summary>Equal when the four channels, taken as a vector, are less than 1e-5 apart.</summary>
         public static bool operator ==(Color x, Color y)

@@ -6,26 +6,20 @@ namespace UnityEngine
     /// <summary>Float maths helpers. Angles in Sin/Cos/Atan2 are radians; the *Angle helpers use degrees.</summary>
     public static partial class Mathf
     {
-        public const float PI = MathF.PI;
         public const float Deg2Rad = MathF.PI / 180f;
         public const float Rad2Deg = 180f / MathF.PI;
 
         public static float Sin(float f) => MathF.Sin(f);
-        public static float Cos(float f) => MathF.Cos(f);
         public static float Sqrt(float f) => MathF.Sqrt(f);
 
         /// <summary>Angle in radians of the point (x, y); Atan2(dir.x, dir.z) is a direction's yaw.</summary>
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
 
         public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int value) => Math.Abs(value);
-        public static float Min(float a, float b) => a < b ? a : b;
-        public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
 
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
-        public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
 
         /// <summary>a + (b - a) * t with t clamped to 0..1.</summary>
@@ -38,13 +32,6 @@ namespace UnityEngine
         public static float InverseLerp(float a, float b, float value)
         {
             return a != b ? Clamp01((value - a) / (b - a)) : 0f;
-        }
-
-        /// <summary>True when a and b differ by no more than float rounding at their size.</summary>
-        public static bool Approximately(float a, float b)
-        {
-            float scale = Math.Max(Math.Abs(a), Math.Abs(b));
-            return Math.Abs(b - a) < Math.Max(1e-6f * scale, float.Epsilon * 8f);
         }
 
         /// <summary>Goes 0 to length and back as t grows: a triangle wave of period 2 * length.</summary>

@@ -35,7 +35,7 @@ namespace UnityEngine
     /// <summary>A ball; its radius grows with the largest axis of the scale.</summary>
     public class SphereCollider : Collider
     {
-        public Vector3 center { get; set; } = Vector3.zero;
+        public Vector3 center { get; } = Vector3.zero;
         public float radius { get; set; } = 0.5f;
 
         internal override Shape WorldShape()
@@ -67,7 +67,7 @@ namespace UnityEngine
     {
         [NonSerialized] private bool grounded;
 
-        public float radius { get; set; } = 0.5f;
+        public float radius { get; } = 0.5f;
         public float height { get; set; } = 2f;
         public Vector3 center { get; set; } = Vector3.zero;
 

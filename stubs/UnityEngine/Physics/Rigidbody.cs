@@ -19,7 +19,7 @@ namespace UnityEngine
 
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
-        public float mass { get; set; } = 1f;
+        public float mass { get; } = 1f;
         public float linearDamping { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; } = CollisionDetectionMode.Discrete;
 

@@ -81,7 +81,6 @@ namespace UnityEngine
         public void SetInteger(string name, int value) => ints[name] = value;
         public int GetInteger(string name) => ints.TryGetValue(name, out int value) ? value : 0;
         public void SetFloat(string name, float value) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out float value) ? value : 0f;
 
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
 

@@ -12,8 +12,6 @@ namespace UnityEngine
     {
         private Material[] slots = new Material[0];
 
-        public bool enabled { get; set; } = true;
-
         /// <summary>The first slot's material.</summary>
         public Material material
         {

@@ -21,30 +21,19 @@ namespace UnityEngine.UI
     }
 
     /// <summary>
-    /// A value between minValue and maxValue (0 and 1 by default); onValueChanged fires each time
+    /// A value between 0 and maxValue (1 by default); onValueChanged fires each time
     /// the value actually changes. Engine.Slide drags it.
     /// </summary>
     public class Slider : Selectable
     {
         private float current;
-        private float min;
+        private const float min = 0f;
         private float max = 1f;
         private UnityEvent<float> changed = new UnityEvent<float>();
 
         public UnityEvent<float> onValueChanged => changed;
 
         public float value { get { return current; } set { Set(value); } }
-
-        public float minValue
-        {
-            get { return min; }
-            set
-            {
-                if (min == value) return;
-                min = value;
-                Set(current);
-            }
-        }
 
         public float maxValue
         {

@@ -37,11 +37,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction<T0> call) => calls += call;
 
-        /// <summary>Removes every registration of the same method on the same target.</summary>
-        public void RemoveListener(UnityAction<T0> call) => calls = (UnityAction<T0>)Delegate.RemoveAll(calls, call);
-
-        public void RemoveAllListeners() => calls = null;
-
         /// <summary>Calls the listeners registered when the call starts, even if one of them removes another.</summary>
         public void Invoke(T0 arg0) => calls?.Invoke(arg0);
     }
