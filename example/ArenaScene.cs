@@ -87,9 +87,9 @@ public static partial class Scenes
         shieldRenderer.materials = new[] { shieldMat };
         shield.AddComponent<ShieldEmissionPulse>().targetRenderer = shieldRenderer;
 
-        // Coming from "Tribe" the kept player stays and this scene's copy destroys itself, so the
-        // boss follows the kept one.
-        boss.player = Player_Manager.instance != null ? Player_Manager.instance.transform : player.transform;
+        // Wired to this scene's player, as the editor does (coming from "Tribe" that copy destroys
+        // itself and the kept player goes on).
+        boss.player = player.transform;
         boss.shield = shield;
         boss.renderers = new[] { Paint(visual, Color.gray) };
         boss.faceAnimator = face;
