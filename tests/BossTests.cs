@@ -1,8 +1,8 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 using Phase = ChaosPrinterBoss.BossPhase;
 using FaceState = BossFaceAnimator.BossFaceState;
 
@@ -21,18 +21,6 @@ public class BossTests
         P.position = Boss.transform.position + new Vector3(0f, 0f, -2.2f);
         Host.Hold(3, KeyCode.Mouse0);
         Host.Wait(1);
-    }
-
-    /// <summary>Frames waited until the condition holds; fails past max.</summary>
-    static int Until(Func<bool> condition, int max)
-    {
-        for (int i = 0; i < max; i++)
-        {
-            if (condition()) return i;
-            Host.Wait(1);
-        }
-        Assert.True(condition(), "not reached in " + max + " frames");
-        return max;
     }
 
     /// <summary>An awake boss in this phase with this health, then a hit of this damage.</summary>

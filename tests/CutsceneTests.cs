@@ -1,17 +1,10 @@
-using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static Play;
 
 public class CutsceneTests
 {
-    /// <summary>Runs frames until the condition holds, at most cap frames.</summary>
-    static void Until(Func<bool> condition, int cap = 300)
-    {
-        for (int i = 0; i < cap && !condition(); i++) Host.Wait(1);
-        Assert.True(condition());
-    }
-
     static bool Shown(CutsceneManager cut, int frame) => cut.frames[frame].activeSelf && cut.frameFades[frame].alpha > 0f;
 
     static CutsceneManager Begin()

@@ -6,23 +6,11 @@ using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 public class EnemyTests
 {
-    static GameObject Tribe()
-    {
-        Host.Start("Tribe");
-        Host.Wait(1);
-        return Host.Find("Player");
-    }
-
     static Player_Manager Pm => Player_Manager.instance;
-
-    static bool WaitUntil(Func<bool> done, int max)
-    {
-        for (int i = 0; i < max && !done(); i++) Host.Wait(1);
-        return done();
-    }
 
     static void Set(object o, string field, object v) =>
         o.GetType().BaseType.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, v);
@@ -43,7 +31,7 @@ public class EnemyTests
     [Fact]
     public void AttacksHitInRangeFlashAndPushUseEquippedFormsAndCountTheCombo()
     {
-        GameObject player = Tribe();
+        GameObject player = Tribe().gameObject;
         using Log log = new Log();
         Teleport(player, 4f, -4f); // the unlock item, then the item equipping it for Light
         Host.Wait(2);
@@ -96,7 +84,7 @@ public class EnemyTests
     [Fact]
     public void KillGivesXpDropsAndExplosionOnceAndDropsAreCollectedIntoTheHud()
     {
-        GameObject player = Tribe();
+        GameObject player = Tribe().gameObject;
         Enemy_Spider spider = Host.Find("Spider").GetComponent<Enemy_Spider>();
         Set(spider, "health", 1);
         Teleport(player, 25f, -1.5f);
@@ -125,7 +113,7 @@ public class EnemyTests
     [Fact]
     public void SpiderChasesAndOnlyItsLungeHurtsAndPushes()
     {
-        GameObject player = Tribe();
+        GameObject player = Tribe().gameObject;
         GameObject spider = Host.Find("Spider");
         Rigidbody body = player.GetComponent<Rigidbody>();
         Host.Wait(60); // past its hit cooldown, counted from the start
@@ -133,7 +121,7 @@ public class EnemyTests
         Teleport(player, from.x - 12f, from.z);
         Host.Wait(10);
         Assert.True(spider.transform.position.x < from.x - 1f); // chasing, faster than it patrols
-        Assert.True(WaitUntil(() => Pm.Health < 10, 60));
+        Until(() => Pm.Health < 10, 60);
         Assert.Equal(9, Pm.Health);
         Assert.True(body.linearVelocity.x < -3f); // pushed away from the lunge
         Host.Wait(70); // past its hit cooldown, still in its attack cooldown
@@ -149,7 +137,7 @@ public class EnemyTests
     [Fact]
     public void CrangStepsItsLegsThenThrowsTwoSawsThatHurtAndComeBack()
     {
-        GameObject player = Tribe();
+        GameObject player = Tribe().gameObject;
         Transform[] legs = new Transform[4];
         Vector3[] planted = new Vector3[4];
         for (int i = 0; i < 4; i++)
@@ -161,30 +149,30 @@ public class EnemyTests
         Assert.Contains(legs, l => (l.position - planted[Array.IndexOf(legs, l)]).magnitude > 1f); // a step
         Vector3 at = Host.Find("Crang").transform.position;
         Teleport(player, at.x - 8f, at.z + 8f);
-        Assert.True(WaitUntil(() => Host.FindAll("Saw(Clone)").Count == 2, 90));
+        Until(() => Host.FindAll("Saw(Clone)").Count == 2, 90);
         Assert.True(Pm.Health < 10);
-        Assert.True(WaitUntil(() => Host.FindAll("Saw(Clone)").Count == 0, 300));
+        Until(() => Host.FindAll("Saw(Clone)").Count == 0, 300);
     }
 
     [Fact]
     public void DronexBacksOffAndItsLaserHurtsButStopsAtAnObstacle()
     {
-        GameObject player = Tribe();
+        GameObject player = Tribe().gameObject;
         GameObject dronex = Host.Find("Dronex");
         Vector3 at = dronex.transform.position;
         Vector3 way = (dronex.GetComponent<Enemy_Dronex>().walkPoint - at).normalized * 5f;
         Teleport(player, at.x + way.x, at.z + way.z); // on its patrol way, inside its safe distance
-        Assert.True(WaitUntil(() => Pm.Health < 10, 60));
+        Until(() => Pm.Health < 10, 60);
         Assert.Equal(8, Pm.Health);
         float near = (dronex.transform.position - player.transform.position).magnitude;
         Host.Wait(30);
         Assert.True((dronex.transform.position - player.transform.position).magnitude > near + 0.8f); // backs off
 
-        Assert.True(WaitUntil(() => !Pm.IsInvulnerable(), 120));
+        Until(() => !Pm.IsInvulnerable(), 120);
         dronex.transform.position = new Vector3(-4f, 0.1f, -16f); // the pillar stands between
         Teleport(player, -4f, 2f);
-        Assert.True(WaitUntil(() => Host.FindAll("Laser(Clone)").Count == 0, 100)); // the last shot is gone
-        Assert.True(WaitUntil(() => Host.FindAll("Laser(Clone)").Count > 0, 100));
+        Until(() => Host.FindAll("Laser(Clone)").Count == 0, 100); // the last shot is gone
+        Until(() => Host.FindAll("Laser(Clone)").Count > 0, 100);
         Host.Wait(60);
         Assert.Empty(Host.FindAll("Laser(Clone)"));
         Assert.Equal(8, Pm.Health);
@@ -193,14 +181,14 @@ public class EnemyTests
     [Fact]
     public void MoscaFliesAtItsHeightToThePlayerAndHurtsOnContactWithACooldown()
     {
-        GameObject player = Tribe();
+        GameObject player = Tribe().gameObject;
         using Log log = new Log();
         GameObject mosca = Host.Find("Mosca");
         mosca.transform.position = new Vector3(-50f, 5f, 50f);
         Teleport(player, -50f, 56f);
         Host.Wait(2);
         Assert.Equal(2f, mosca.transform.position.y);
-        Assert.True(WaitUntil(() => Pm.Health < 10, 120));
+        Until(() => Pm.Health < 10, 120);
         Assert.Equal(9, Pm.Health);
         Assert.Equal(2f, mosca.transform.position.y);
         Assert.Equal(1, log.Count("Mosca causou"));
@@ -218,7 +206,7 @@ public class EnemyTests
     [Fact]
     public void PatrollerPatrolsChasesAndDashesWithItsStateColours()
     {
-        GameObject player = Tribe();
+        GameObject player = Tribe().gameObject;
         GameObject guard = Host.Find("Patroller");
         Color Colour() => guard.GetComponent<Renderer>().material.color;
         Vector3 start = guard.transform.position;
@@ -232,7 +220,7 @@ public class EnemyTests
         Assert.Equal(Color.yellow, Colour());
         Assert.True(guard.transform.position.z > at.z + 0.3f);
         Rigidbody rb = guard.GetComponent<Rigidbody>();
-        Assert.True(WaitUntil(() => Colour() == Color.red && !rb.isKinematic, 120));
+        Until(() => Colour() == Color.red && !rb.isKinematic, 120);
         Assert.True(rb.linearVelocity.magnitude > 1f);
     }
 

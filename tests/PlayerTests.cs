@@ -11,13 +11,6 @@ public class PlayerTests
 {
     static Transform Player => Player_Manager.instance.transform;
 
-    static Player_Manager StartTribe()
-    {
-        Host.Start("Tribe");
-        Host.Wait(1);
-        return Player_Manager.instance;
-    }
-
     static float Moved(int frames, params KeyCode[] keys)
     {
         Vector3 from = Player.position;
@@ -74,7 +67,7 @@ public class PlayerTests
     [Fact]
     public void ThreeDashChargesAllComeBackAfterTheRechargeDelay()
     {
-        StartTribe();
+        Play.Tribe();
         for (int round = 0; round < 2; round++)
         {
             // A dash carries 4 units on top of the 1.5 walked in these frames.
@@ -89,7 +82,7 @@ public class PlayerTests
     [Fact]
     public void AHitHurtsTintsAndFlashesOncePerWindowEnemyTouchHurtsAndDeathReloads()
     {
-        Player_Manager pm = StartTribe();
+        Player_Manager pm = Play.Tribe();
         Material body = pm.renderers[0].materials[0], outline = pm.renderers[2].materials[0];
         Color skin = body.color;
         Image flash = Host.Find("ScreenFlash").GetComponent<Image>();
@@ -129,7 +122,7 @@ public class PlayerTests
     [Fact]
     public void XPGainsLevelUpCarryTheRemainderAndShowOnTheHud()
     {
-        Player_Manager pm = StartTribe();
+        Player_Manager pm = Play.Tribe();
         pm.GainXP(8f);
         Assert.Equal(0, pm.Conscience);
         Assert.Empty(Host.FindAll("XPGain"));
@@ -149,7 +142,7 @@ public class PlayerTests
     [Fact]
     public void PickupsUnlockAndEquipTheFormsTheyNameAndLockedFormsAreRefused()
     {
-        StartTribe();
+        Play.Tribe();
         Player_Inventory inventory = Player_Inventory.Instance;
         Host.Find("UnlockItem").GetComponent<AnimalUnlockItem>().animalToUnlock = "Sucuri";
         AnimalEquipItem equip = Host.Find("EquipItem").GetComponent<AnimalEquipItem>();
@@ -169,7 +162,7 @@ public class PlayerTests
     [Fact]
     public void UpgradesInTheZoneCostTheirLevelAndRaiseHealthSpeedAndDamage()
     {
-        Player_Manager pm = StartTribe();
+        Player_Manager pm = Play.Tribe();
         pm.Conscience = 5;
         Host.Hold(1, KeyCode.Tab);
         Assert.Single(Host.FindAll("UpgradeCanvas"));
@@ -204,7 +197,7 @@ public class PlayerTests
     [Fact]
     public void UpgradeAttributeMatchesAnyCaseRaisesMaxAndCurrentHealthAndIgnoresUnknownNames()
     {
-        Player_Manager pm = StartTribe();
+        Player_Manager pm = Play.Tribe();
         pm.Health = 4;
         pm.UpgradeAttribute("Health", 3);
         pm.UpgradeAttribute("mana", 9);

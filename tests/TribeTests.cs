@@ -7,26 +7,14 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 public class TribeTests
 {
-    static void Until(Func<bool> condition, int cap = 600)
-    {
-        for (int i = 0; i < cap && !condition(); i++) Host.Wait(1);
-        Assert.True(condition());
-    }
-
     static void Press(KeyCode key)
     {
         Host.Hold(1, key);
         Host.Wait(1);
-    }
-
-    static Player_Manager Tribe()
-    {
-        Host.Start("Tribe");
-        Host.Wait(1);
-        return Player_Manager.instance;
     }
 
     static Vector3 Pos(Player_Manager p) => p.transform.position;
