@@ -241,7 +241,7 @@ namespace UnityEngine
             }
         }
 
-        private static bool IsUnder(GameObject go, GameObject ancestor)
+        internal static bool IsUnder(GameObject go, GameObject ancestor)
         {
             for (Transform t = go.transform; t != null; t = t.parent)
             {
@@ -280,6 +280,15 @@ namespace UnityEngine
                 System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
             }
             return true;
+        }
+
+        /// <summary>Calls a method by name on every script of the object.</summary>
+        internal static void SendToScripts(GameObject go, string method, params object[] args)
+        {
+            foreach (Component component in new List<Component>(go.components))
+            {
+                if (component is MonoBehaviour script && !script.destroyed) SendMessage(script, method, args);
+            }
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)

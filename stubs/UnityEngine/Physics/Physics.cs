@@ -160,24 +160,11 @@ namespace UnityEngine
         private static void Send(Collider to, string message, Collider other)
         {
             GameObject go = to.gameObject;
-            if (go.destroyed || !go.activeInHierarchy) return;
-            foreach (Component component in new List<Component>(go.components))
-            {
-                if (component is MonoBehaviour script && !script.destroyed) Engine.SendMessage(script, message, other);
-            }
+            if (!go.destroyed && go.activeInHierarchy) Engine.SendToScripts(go, message, other);
         }
 
         /// <summary>The same object, or one is under the other.</summary>
-        private static bool Related(GameObject a, GameObject b) => IsUnder(a, b) || IsUnder(b, a);
-
-        private static bool IsUnder(GameObject go, GameObject ancestor)
-        {
-            for (Transform t = go.transform; t != null; t = t.parent)
-            {
-                if (ReferenceEquals(t.gameObject, ancestor)) return true;
-            }
-            return false;
-        }
+        private static bool Related(GameObject a, GameObject b) => Engine.IsUnder(a, b) || Engine.IsUnder(b, a);
 
         /// <summary>
         /// An upright body for moving: its center, radius seen from above, and the heights of its

@@ -69,10 +69,7 @@ namespace UnityEngine
                 hash = unchecked((hash ^ c) * 16777619);
             }
             int id = unchecked((int)hash);
-            lock (names)
-            {
-                names[id] = name;
-            }
+            names[id] = name;
             return id;
         }
 
@@ -112,12 +109,7 @@ namespace UnityEngine
             {
                 int id = triggers[triggers.Count - 1];
                 triggers.Clear();
-                string stateName;
-                lock (names)
-                {
-                    names.TryGetValue(id, out stateName);
-                }
-                if (stateName != null) Play(stateName, 0, 0f);
+                if (names.TryGetValue(id, out string stateName)) Play(stateName, 0, 0f);
             }
 
             Clip clip = clips.Find(c => c.state == state);
@@ -127,10 +119,7 @@ namespace UnityEngine
             normalizedTime += (double)Time.deltaTime / length;
             if (before < 1f && normalizedTime >= 1f && clip != null && !string.IsNullOrEmpty(clip.endEvent))
             {
-                foreach (Component component in new List<Component>(gameObject.components))
-                {
-                    if (component is MonoBehaviour behaviour && !behaviour.destroyed) Engine.SendMessage(behaviour, clip.endEvent);
-                }
+                Engine.SendToScripts(gameObject, clip.endEvent);
             }
         }
     }

@@ -55,19 +55,10 @@ namespace UnityEngine
             HashSet<string> floatNames = new HashSet<string>(start.floats.Keys);
             floatNames.UnionWith(end.floats.Keys);
 
-            // Worked out before any is set, since this material may be start or end itself.
-            List<KeyValuePair<string, Color>> newColors = new List<KeyValuePair<string, Color>>();
-            foreach (string key in colorNames)
-            {
-                newColors.Add(new KeyValuePair<string, Color>(key, Color.Lerp(start.GetColor(key), end.GetColor(key), t)));
-            }
-            List<KeyValuePair<string, float>> newFloats = new List<KeyValuePair<string, float>>();
-            foreach (string key in floatNames)
-            {
-                newFloats.Add(new KeyValuePair<string, float>(key, Mathf.Lerp(start.GetFloat(key), end.GetFloat(key), t)));
-            }
-            foreach (var pair in newColors) colors[pair.Key] = pair.Value;
-            foreach (var pair in newFloats) floats[pair.Key] = pair.Value;
+            // Each property is read from start and end before it is set, so this material may be
+            // start or end itself.
+            foreach (string key in colorNames) colors[key] = Color.Lerp(start.GetColor(key), end.GetColor(key), t);
+            foreach (string key in floatNames) floats[key] = Mathf.Lerp(start.GetFloat(key), end.GetFloat(key), t);
         }
     }
 }
