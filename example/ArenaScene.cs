@@ -107,7 +107,7 @@ public static partial class Scenes
         boss.runPoints = Points("RunPoint", 0f, -8f, 0f, 8f, 0f, 0f, 8f, 0f, -6f);
         boss.phase3DashWaypoints = Points("Phase3Point", 0f, -8f, -8f, 8f, -8f, 8f, 8f, -8f, 8f);
         boss.phase4DashWaypoints = Points("Phase4Point", 0f, -9f, 0f, 9f, 0f, -7f, 7f, 7f, 7f, -6f, -6f, 6f, -6f);
-        boss.enemyPrefabs = new[] { SpiderPrefab(), MoscaPrefab() };
+        boss.enemyPrefabs = new[] { ArenaEnemy<Enemy_Spider>(Color.red), ArenaEnemy<Enemy_MoscaBarata>(Color.black) };
 
         GameObject trail = Engine.Prefab("DashTrail", typeof(ParticleSystem), typeof(DashDamageTrail));
         ParticleSystem.MainModule main = trail.GetComponent<ParticleSystem>().main;
@@ -139,41 +139,12 @@ public static partial class Scenes
         return points;
     }
 
-    /// <summary>
-    /// An enemy prefab built like the Tribe's: agent, kinematic body, one trigger box (a second
-    /// collider would take each hit twice), health bar, masks, no drops.
-    /// </summary>
-    static T ArenaEnemy<T>(string name, Color color, bool flying) where T : Enemy_Manager
+    /// <summary>An enemy prefab built like the Tribe's enemies, with no drops.</summary>
+    static GameObject ArenaEnemy<T>(Color color) where T : Enemy_Manager
     {
-        GameObject go = Engine.Prefab(name);
-        go.tag = "Enemy";
-        Vector3 center = flying ? Vector3.zero : Vector3.up;
-        Image bar = Ui(name + "HealthBar", go.transform, center + Vector3.up * 1.5f).AddComponent<Image>();
-        Paint(go, color);
-        go.AddComponent<NavMeshAgent>();
-        go.AddComponent<Rigidbody>().isKinematic = true;
-        Box(go, new Vector3(1f, 2f, 1f), "Enemy", true).center = center;
-        T enemy = go.AddComponent<T>();
-        Set(enemy, "health_Bar", bar);
+        T enemy = EnemyBody<T>(Engine.Prefab(typeof(T).Name), color);
         Set(enemy, "materialDrops", new GameObject[0]);
         Set(enemy, "dropQuantities", new int[0]);
-        enemy.whatIsGround = Mask("Ground");
-        enemy.whatIsPlayer = Mask("Player");
-        return enemy;
-    }
-
-    static GameObject SpiderPrefab()
-    {
-        Enemy_Spider spider = ArenaEnemy<Enemy_Spider>("Enemy_Spider", Color.red, false);
-        Set(spider, "headTransform", Obj("SpiderHead", spider.transform, new Vector3(0f, 1.5f, 0.4f)).transform);
-        return spider.gameObject;
-    }
-
-    static GameObject MoscaPrefab()
-    {
-        Enemy_MoscaBarata mosca = ArenaEnemy<Enemy_MoscaBarata>("Enemy_MoscaBarata", Color.black, true);
-        mosca.isFlying = true;
-        Set(mosca, "customRenderer", mosca.GetComponent<Renderer>());
-        return mosca.gameObject;
+        return enemy.gameObject;
     }
 }

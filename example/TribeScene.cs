@@ -137,8 +137,7 @@ public static partial class Scenes
         GameObject death = Engine.Prefab("Explosion");
 
         // Spider: sight 15, 25 units east.
-        GameObject spider = Enemy<Enemy_Spider>("Spider", new Vector3(25f, 0.1f, 0f), Color.red, hit, death, drops[Player_Manager.MaterialType.Paper], 3);
-        Set(spider.GetComponent<Enemy_Spider>(), "headTransform", Obj("SpiderHead", spider.transform, new Vector3(0f, 1.5f, 0.4f)).transform);
+        Enemy<Enemy_Spider>("Spider", new Vector3(25f, 0.1f, 0f), Color.red, hit, death, drops[Player_Manager.MaterialType.Paper], 3);
 
         // Crang: always walks to the player until 20 away, then throws two saws; slow, far south-east.
         GameObject crang = Enemy<Enemy_Crang>("Crang", new Vector3(45f, 0.1f, -45f), new Color(1f, 0.5f, 0f), hit, death, drops[Player_Manager.MaterialType.Metal], 2);
@@ -177,10 +176,7 @@ public static partial class Scenes
         Set(dronex.GetComponent<Enemy_Dronex>(), "shootPoint", Obj("ShootPoint", dronex.transform, new Vector3(0f, 1.3f, 0.6f)).transform);
 
         // Mosca-barata: always flies at the player; far north-west.
-        GameObject mosca = Enemy<Enemy_MoscaBarata>("Mosca", new Vector3(-50f, 2f, 50f), Color.black, hit, death, drops[Player_Manager.MaterialType.Plastic], 2, true);
-        Enemy_MoscaBarata fly = mosca.GetComponent<Enemy_MoscaBarata>();
-        fly.isFlying = true;
-        Set(fly, "customRenderer", mosca.GetComponent<Renderer>());
+        Enemy<Enemy_MoscaBarata>("Mosca", new Vector3(-50f, 2f, 50f), Color.black, hit, death, drops[Player_Manager.MaterialType.Plastic], 2);
 
         // The patrolling Enemy_Controller: sight 10, 20 units south.
         GameObject patroller = Enemy<Enemy_Controller>("Patroller", new Vector3(0f, 0.1f, -20f), Color.white, null, null, null, 0);
@@ -193,30 +189,51 @@ public static partial class Scenes
         guard.attackRange = 3f;
     }
 
-    /// <summary>An enemy body: agent, kinematic body, trigger box, health bar, drops.</summary>
-    static GameObject Enemy<T>(string name, Vector3 position, Color color, GameObject hit, GameObject death, GameObject drop, int count, bool flying = false) where T : MonoBehaviour
+    /// <summary>An enemy of the scene with its XP, hit and death prefabs and drops.</summary>
+    static GameObject Enemy<T>(string name, Vector3 position, Color color, GameObject hit, GameObject death, GameObject drop, int count) where T : MonoBehaviour
     {
         GameObject go = Obj(name, null, position);
+        if (EnemyBody<T>(go, color) is Enemy_Manager enemy)
+        {
+            enemy.xpDrop = 10;
+            enemy.hitParticlePrefab = hit;
+            enemy.deathExplosionPrefab = death;
+            Set(enemy, "materialDrops", new[] { drop });
+            Set(enemy, "dropQuantities", new[] { count });
+        }
+        return go;
+    }
+
+    /// <summary>
+    /// An enemy body on go (a scene object or a prefab): agent, kinematic body, trigger box, the
+    /// script with its masks and health bar, and what each kind reads of its own parts.
+    /// </summary>
+    static T EnemyBody<T>(GameObject go, Color color) where T : MonoBehaviour
+    {
         go.tag = "Enemy";
         Paint(go, color);
         go.AddComponent<NavMeshAgent>();
         go.AddComponent<Rigidbody>().isKinematic = true;
         // One trigger box (hits and touches need a trigger; a second collider would take every hit twice).
         // The pivot is at the feet (a flyer's at its middle), just above the ground.
-        Vector3 center = flying ? Vector3.zero : Vector3.up;
+        Vector3 center = typeof(T) == typeof(Enemy_MoscaBarata) ? Vector3.zero : Vector3.up;
         Box(go, new Vector3(1f, 2f, 1f), "Enemy", true).center = center;
         T script = go.AddComponent<T>();
         if (script is Enemy_Manager enemy)
         {
-            enemy.xpDrop = 10;
-            enemy.hitParticlePrefab = hit;
-            enemy.deathExplosionPrefab = death;
             enemy.whatIsGround = Mask("Ground");
             enemy.whatIsPlayer = Mask("Player");
-            Set(enemy, "materialDrops", new[] { drop });
-            Set(enemy, "dropQuantities", new[] { count });
-            Set(enemy, "health_Bar", Ui(name + "Health", go.transform, center + Vector3.up * 1.5f).AddComponent<Image>());
+            Set(enemy, "health_Bar", Ui(go.name + "Health", go.transform, center + Vector3.up * 1.5f).AddComponent<Image>());
         }
-        return go;
+        if (script is Enemy_Spider spider)
+        {
+            Set(spider, "headTransform", Obj("SpiderHead", go.transform, new Vector3(0f, 1.5f, 0.4f)).transform);
+        }
+        if (script is Enemy_MoscaBarata fly)
+        {
+            fly.isFlying = true;
+            Set(fly, "customRenderer", go.GetComponent<Renderer>());
+        }
+        return script;
     }
 }
