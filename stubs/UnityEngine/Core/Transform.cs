@@ -29,7 +29,7 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get { return parentTransform == null ? localRot : parentTransform.rotation * localRot; }
-            set { localRot = parentTransform == null ? value : Inverse(parentTransform.rotation) * value; }
+            set { localRot = parentTransform == null ? value : Quaternion.Inverse(parentTransform.rotation) * value; }
         }
 
         public Vector3 eulerAngles => rotation.eulerAngles;
@@ -59,7 +59,7 @@ namespace UnityEngine
 
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
         {
-            Quaternion turn = AngleAxis(angle, axis);
+            Quaternion turn = Quaternion.AngleAxis(angle, axis);
             if (relativeTo == Space.World) rotation = turn * rotation;
             else localRot = localRot * turn;
         }
@@ -80,21 +80,11 @@ namespace UnityEngine
 
         internal Vector3 InverseTransformPoint(Vector3 point)
         {
-            Vector3 local = Inverse(rotation) * (point - position);
+            Vector3 local = Quaternion.Inverse(rotation) * (point - position);
             return new Vector3(Divide(local.x, scale.x), Divide(local.y, scale.y), Divide(local.z, scale.z));
         }
 
         private static float Divide(float a, float b) => b == 0f ? 0f : a / b;
-
-        internal static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
-
-        internal static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            Vector3 n = axis.normalized;
-            float half = angle * Mathf.Deg2Rad * 0.5f;
-            float s = (float)Math.Sin(half);
-            return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
-        }
 
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
     }

@@ -6,7 +6,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     /// <summary>An RGBA colour with channels in 0..1.</summary>
-    public partial struct Color : IEquatable<Color>
+    public struct Color : IEquatable<Color>
     {
         public float r;
         public float g;

@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
     /// <summary>Float maths helpers. Angles in Sin/Cos/Atan2 are radians; the *Angle helpers use degrees.</summary>
-    public static partial class Mathf
+    public static class Mathf
     {
         public const float Deg2Rad = MathF.PI / 180f;
         public const float Rad2Deg = 180f / MathF.PI;

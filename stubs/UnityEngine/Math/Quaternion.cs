@@ -8,7 +8,7 @@ namespace UnityEngine
     /// A rotation as a unit quaternion (x, y, z, w). Euler angles are in degrees and are applied
     /// Z first, then X, then Y: Euler(x, y, z) = rotY * rotX * rotZ.
     /// </summary>
-    public partial struct Quaternion : IEquatable<Quaternion>
+    public struct Quaternion : IEquatable<Quaternion>
     {
         public float x;
         public float y;
@@ -28,7 +28,7 @@ namespace UnityEngine
         /// <summary>Rotation by z degrees about Z, then x about X, then y about Y.</summary>
         public static Quaternion Euler(float x, float y, float z)
         {
-            return AxisRotation(0, y) * AxisRotation(1, x) * AxisRotation(2, z);
+            return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
         }
 
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
@@ -172,19 +172,17 @@ namespace UnityEngine
             return n < 1e-12f ? identity : new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
         }
 
-        /// <summary>Rotation of degrees about axis 0 = Y, 1 = X, 2 = Z.</summary>
-        private static Quaternion AxisRotation(int axis, float degrees)
+        /// <summary>Rotation of angle degrees about axis.</summary>
+        internal static Quaternion AngleAxis(float angle, Vector3 axis)
         {
-            double half = degrees * (Math.PI / 180.0) * 0.5;
+            Vector3 n = axis.normalized;
+            double half = angle * (Math.PI / 180.0) * 0.5;
             float s = (float)Math.Sin(half);
-            float c = (float)Math.Cos(half);
-            return axis switch
-            {
-                0 => new Quaternion(0f, s, 0f, c),
-                1 => new Quaternion(s, 0f, 0f, c),
-                _ => new Quaternion(0f, 0f, s, c),
-            };
+            return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
         }
+
+        /// <summary>The opposite rotation of a unit quaternion.</summary>
+        internal static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
         /// <summary>Rotation whose matrix has columns right, up, forward (an orthonormal basis).</summary>
         private static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)

@@ -5,7 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     /// <summary>A 2D vector (UI positions such as RectTransform.anchoredPosition).</summary>
-    public partial struct Vector2 : IEquatable<Vector2>
+    public struct Vector2 : IEquatable<Vector2>
     {
         public float x;
         public float y;

@@ -5,7 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     /// <summary>A 3D vector. Unity's axes: +X right, +Y up, +Z forward (left-handed).</summary>
-    public partial struct Vector3 : IEquatable<Vector3>
+    public struct Vector3 : IEquatable<Vector3>
     {
         public float x;
         public float y;

@@ -131,7 +131,7 @@ namespace UnityEngine
         /// <summary>How far p is from the shape; 0 when inside.</summary>
         internal float Distance(Vector3 p) => Math.Max((p - Core(p)).magnitude - radius, 0f);
 
-        internal Vector3 ToLocal(Vector3 p) => Transform.Inverse(rotation) * (p - center);
+        internal Vector3 ToLocal(Vector3 p) => Quaternion.Inverse(rotation) * (p - center);
 
         /// <summary>Half the size of the world-aligned box around the shape.</summary>
         internal Vector3 Extents
@@ -221,7 +221,7 @@ namespace UnityEngine
             if (Distance(origin) <= 0f) return false;
             if (box)
             {
-                Vector3 o = ToLocal(origin), d = Transform.Inverse(rotation) * dir;
+                Vector3 o = ToLocal(origin), d = Quaternion.Inverse(rotation) * dir;
                 float near = float.NegativeInfinity, far = float.PositiveInfinity;
                 if (!Slab(o.x, d.x, half.x, ref near, ref far) || !Slab(o.y, d.y, half.y, ref near, ref far) || !Slab(o.z, d.z, half.z, ref near, ref far)) return false;
                 if (near < 0f) return false;

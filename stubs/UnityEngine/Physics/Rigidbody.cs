@@ -51,7 +51,7 @@ namespace UnityEngine
             if (grounded && velocity.y < 0f) velocity.y = 0f;
 
             float speed = spin.magnitude;
-            if (speed > 0f) transform.rotation = Transform.AngleAxis(speed * deltaTime * Mathf.Rad2Deg, spin) * transform.rotation;
+            if (speed > 0f) transform.rotation = Quaternion.AngleAxis(speed * deltaTime * Mathf.Rad2Deg, spin) * transform.rotation;
         }
 
         /// <summary>The body made of the solid colliders on its own object; a point at its position when there are none.</summary>
