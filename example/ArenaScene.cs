@@ -88,7 +88,7 @@ public static partial class Scenes
         shield.AddComponent<ShieldEmissionPulse>().targetRenderer = shieldRenderer;
 
         // Wired to this scene's player, as the editor does (coming from "Tribe" that copy destroys
-        // itself and the kept player goes on).
+        // itself, and the boss's Start takes the kept player).
         boss.player = player.transform;
         boss.shield = shield;
         boss.renderers = new[] { Paint(visual, Color.gray) };
@@ -139,10 +139,11 @@ public static partial class Scenes
         return points;
     }
 
-    /// <summary>An enemy prefab built like the Tribe's enemies, with no drops.</summary>
+    /// <summary>An enemy prefab built like the Tribe's enemies, with their XP and no drops.</summary>
     static GameObject ArenaEnemy<T>(Color color) where T : Enemy_Manager
     {
         T enemy = EnemyBody<T>(Engine.Prefab(typeof(T).Name), color);
+        enemy.xpDrop = 10;
         Set(enemy, "materialDrops", new GameObject[0]);
         Set(enemy, "dropQuantities", new int[0]);
         return enemy.gameObject;

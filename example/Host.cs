@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -95,13 +96,13 @@ public static class Host
         }
     }
 
-    /// <summary>What the screen shows of an object: active, position, text, slider, image, group, materials, light.</summary>
+    /// <summary>What the screen shows of an object: active, position, rotation, text, slider, image, group, materials, light, animator, mesh.</summary>
     public static string Show(string name)
     {
         List<GameObject> found = FindAll(name);
         if (found.Count == 0) return name + ": not shown (inactive or absent)";
         GameObject go = found[0];
-        StringBuilder s = new StringBuilder(name + ": active, at " + go.transform.position);
+        StringBuilder s = new StringBuilder(name + ": active, at " + go.transform.position + ", turned " + go.transform.eulerAngles);
         TMP_Text text = go.GetComponent<TMP_Text>();
         if (text != null) s.Append(", text \"" + text.text + "\"");
         Slider slider = go.GetComponent<Slider>();
@@ -113,10 +114,14 @@ public static class Host
         Renderer renderer = go.GetComponent<Renderer>();
         if (renderer != null)
         {
-            foreach (Material m in renderer.materials) s.Append(", material " + m.name + " " + m.color);
+            foreach (Material m in renderer.materials) s.Append(", material " + m.name + " " + m.color + (m.HasProperty("_EmissionColor") ? " emission " + m.GetColor("_EmissionColor") : ""));
         }
         Light light = go.GetComponent<Light>();
         if (light != null) s.Append(", light intensity " + light.intensity.ToString("0.###", CultureInfo.InvariantCulture) + " range " + light.range.ToString("0.###", CultureInfo.InvariantCulture));
+        Animator animator = go.GetComponent<Animator>();
+        if (animator != null) s.Append(", animator state " + animator.Describe());
+        MeshFilter mesh = go.GetComponent<MeshFilter>();
+        if (mesh != null) s.Append(", highest vertex " + mesh.mesh.vertices.OrderByDescending(v => v.y).FirstOrDefault());
         return s.ToString();
     }
 }

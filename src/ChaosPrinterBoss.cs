@@ -131,6 +131,8 @@ public class ChaosPrinterBoss : MonoBehaviour
     void Start()
     {
         CurrentHealth = maxHealth;
+        // The player kept from an earlier scene, not the scene's own copy that destroys itself.
+        player = GameObject.FindGameObjectWithTag("Player").transform;
 
         navMeshAgent = GetComponent<NavMeshAgent>();
         navMeshAgent.updateRotation = false;

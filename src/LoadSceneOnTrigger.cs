@@ -4,7 +4,7 @@ using System.Collections;
 
 /// <summary>
 /// Scene exit: on contact, player control is turned off, the player is walked to targetPoint, the
-/// exit ID is saved and the next scene is loaded.
+/// exit ID is saved and the next scene is loaded with player control turned back on.
 /// </summary>
 public class LoadSceneOnTrigger : MonoBehaviour
 {
@@ -98,6 +98,10 @@ public class LoadSceneOnTrigger : MonoBehaviour
     private IEnumerator LoadSceneAfterDelay()
     {
         yield return new WaitForSeconds(0.05f);
+
+        // The player is kept across scenes, so it walks on in the next one.
+        if (playerMovement != null)
+            playerMovement.enabled = true;
         SceneManager.LoadScene(sceneToLoad);
     }
 }

@@ -50,10 +50,12 @@ public class PauseMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Does not restore timeScale here; the next scene's PauseMenu.Start does it.
+    /// Unpauses before loading, since the menu and the cutscene have no PauseMenu to restore
+    /// timeScale.
     /// </summary>
     public void MainMenuButton()
     {
+        Play();
         SceneManager.LoadScene("Main Menu");
     }
 }

@@ -13,6 +13,12 @@ public class PlayerOcclusion : MonoBehaviour
     
     private Dictionary<Renderer, Material[]> originalMaterials = new Dictionary<Renderer, Material[]>();
 
+    void Start()
+    {
+        // The player kept from an earlier scene, not the scene's own copy that destroys itself.
+        player = GameObject.FindGameObjectWithTag("Player").transform;
+    }
+
     void Update()
     {
         Vector3 dir = (player.position - transform.position);

@@ -148,10 +148,9 @@ public class Player_Movement : MonoBehaviour
         if (controller == null || !controller.enabled)
             return; // Ignora movimento se CharacterController estiver desativado
 
-        // Uses fixedDeltaTime while running in Update, so distance per frame does not scale with
-        // frame rate; at Player_Manager's speed 5 and the default 0.02 step this is 0.1 units per
-        // frame.
-        Vector3 finalMove = moveDir.normalized * Player_Manager.instance.Speed * Time.fixedDeltaTime;
+        // Scaled by deltaTime like the gravity, so the walk follows the frame rate and stops while
+        // paused (timeScale 0); at Player_Manager's speed 5 this is 5 units per second.
+        Vector3 finalMove = moveDir.normalized * Player_Manager.instance.Speed * Time.deltaTime;
 
         if (!controller.isGrounded)
         {

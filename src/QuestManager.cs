@@ -20,6 +20,8 @@ public class  QuestManager : MonoBehaviour
 
     void Start()
     {
+        // The scene's own player is destroyed when the kept one comes from an earlier scene.
+        playerManager = Player_Manager.instance;
         RefreshQuestUI();  // Atualiza a UI ao iniciar o jogo
     }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static Play;
@@ -26,8 +27,9 @@ public class BossTests
     /// <summary>An awake boss in this phase with this health, then a hit of this damage.</summary>
     static ChaosPrinterBoss Arrange(Phase phase, float health, int damage = 1)
     {
-        Host.Start("Arena");
-        Host.Wait(1);
+        Tribe(); // the Arena is reached from the Tribe, whose player is kept
+        SceneManager.LoadScene("Arena");
+        Host.Wait(2);
         ChaosPrinterBoss boss = Boss;
         boss.isAwakened = true;
         boss.currentPhase = phase;
@@ -61,6 +63,9 @@ public class BossTests
         Until(() => boss.currentEnemies.Count == 5, 100);
         Host.Wait(30);
         Assert.True(Shield && Live == 5);
+        boss.currentEnemies[0].GetComponent<Enemy_Manager>().TakeDamage(99);
+        Host.Wait(1);
+        Assert.Equal("1", Host.Find("XPText").GetComponent<TMPro.TMP_Text>().text); // a kill's XP, as in the Tribe
 
         Host.Hold(1, KeyCode.K);
         Host.Wait(2);
@@ -189,7 +194,7 @@ public class BossTests
         Until(() => movement.enabled, 30);
         Host.Wait(20);
         at = P.position;
-        Host.Hold(30, back);
+        Host.Hold(45, back);
         Assert.True(Vector3.Distance(at, P.position) > 2.5f);
     }
 
@@ -212,6 +217,22 @@ public class BossTests
         float left = boss.CurrentHealth;
         Hit(5);
         Assert.Equal(left, boss.CurrentHealth);
+    }
+
+    [Fact]
+    public void TheFallenBossBlocksOnlyWhereItLiesSoThePlayerWalksPastItToTheExit()
+    {
+        Arrange(Phase.Phase1, 1f); // it dies where it slept and falls north, toward the gate
+        Host.Hold(36, KeyCode.S, KeyCode.D); // south, out of its way
+        Host.Hold(60, KeyCode.W, KeyCode.D); // east
+        Host.Wait(70);
+        Assert.True(Mathf.Abs(Boss.transform.up.y) < 0.01f);
+        Host.Hold(120, KeyCode.S, KeyCode.A); // west, south of its body, across the line it lies along
+        Assert.True(P.position.x < -4f);
+        Host.Hold(160, KeyCode.W, KeyCode.A); // north, up to the gate's wall
+        Host.Hold(60, KeyCode.W, KeyCode.D); // east, to the gate
+        Host.Hold(60, KeyCode.W, KeyCode.A);
+        Until(() => SceneManager.GetActiveScene().buildIndex == 2, 200);
     }
 
     [Fact]
@@ -293,7 +314,7 @@ public class BossTests
     public void ShieldDetailsTurnOppositeWaysAndItsEmissionPulses()
     {
         Host.Start("Arena");
-        Host.Hold(180, KeyCode.W, KeyCode.A);
+        Host.Hold(216, KeyCode.W, KeyCode.A);
         Assert.Single(Host.FindAll("EntryBarrier")); // the Boss_Barrier trigger on the way in
         Assert.InRange(P.position.z, 1.5f, 2.5f);
         Host.Hold(3, KeyCode.Mouse0);

@@ -1,4 +1,5 @@
 using System;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>What the tests share: the Tribe started with its first frame run, and frames run until the game reaches a state.</summary>
@@ -8,6 +9,17 @@ static class Play
     {
         Host.Start("Tribe");
         Host.Wait(1);
+        return Player_Manager.instance;
+    }
+
+    /// <summary>The Tribe again after a visit to the Arena, each scene with its own copy of the player that the kept one replaces.</summary>
+    public static Player_Manager BackFromArena()
+    {
+        Tribe();
+        SceneManager.LoadScene("Arena");
+        Host.Wait(1);
+        SceneManager.LoadScene("Tribe");
+        Host.Wait(2);
         return Player_Manager.instance;
     }
 

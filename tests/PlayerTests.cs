@@ -29,7 +29,7 @@ public class PlayerTests
         Host.Wait(1);
         Assert.Equal(Vector3.zero, player.position); // Spawn0, as LastExitID is 0
 
-        Host.Hold(25, KeyCode.W);
+        Host.Hold(30, KeyCode.W);
         Assert.Equal(2.5f, player.position.magnitude, 2);
         Assert.Equal(player.position.x, player.position.z, 3);
         Assert.InRange(Vector3.Angle(player.forward, new Vector3(1f, 0f, 1f)), 0f, 2f);

@@ -33,12 +33,14 @@ public class TribeTests
     public void EscapePausesAndEscapeOrResumeGoesOnAndMainMenuLoadsSceneZero()
     {
         PlayerPrefs.FilePath = Path.GetTempFileName();
-        Tribe();
+        Player_Manager p = Tribe();
         Assert.Empty(Host.FindAll("PauseCanvas"));
         Press(KeyCode.Escape);
         Assert.Single(Host.FindAll("PauseCanvas"));
         Assert.True(PauseMenu.Paused);
         Assert.Equal(0f, Time.timeScale);
+        Host.Hold(30, KeyCode.W);
+        Assert.Equal(Vector3.zero, Pos(p));
 
         Press(KeyCode.Escape);
         Assert.Empty(Host.FindAll("PauseCanvas"));
@@ -55,6 +57,7 @@ public class TribeTests
         Assert.True(Host.Click("Main Menu"));
         Host.Wait(1);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal((1f, false), (Time.timeScale, PauseMenu.Paused));
         File.Delete(PlayerPrefs.FilePath);
     }
 
@@ -67,7 +70,7 @@ public class TribeTests
         Press(KeyCode.F);
         Assert.False(d.IsDialogueActive);
 
-        Host.Hold(25, KeyCode.W);
+        Host.Hold(30, KeyCode.W);
         string[] speakers = { "npc", "player", "npc" };
         for (int i = 0; i < 3; i++)
         {
@@ -123,7 +126,7 @@ public class TribeTests
     [Fact]
     public void QuestsListRequirementsAndOnlyCompleteWithTheMaterials()
     {
-        Player_Manager p = Tribe();
+        Player_Manager p = BackFromArena();
         p.CollectMaterial(Player_Manager.MaterialType.Paper, 3);
         p.CollectMaterial(Player_Manager.MaterialType.Metal, 1);
         p.CollectMaterial(Player_Manager.MaterialType.Plastic, 2);
@@ -201,18 +204,22 @@ public class TribeTests
         Assert.Same(p, Player_Manager.instance);
         Assert.Single(Host.FindAll("Player"));
         Assert.Equal(new Vector3(0f, 0f, -15f), Pos(p));
+        Host.Hold(30, KeyCode.W);
+        Assert.Equal(2.5f, Vector3.Distance(new Vector3(0f, 0f, -15f), Pos(p)), 2); // walks on after the exit
 
         p.transform.position = new Vector3(0f, 0f, 13.5f);
         Until(() => SceneManager.GetActiveScene().buildIndex == 2, 300);
         Host.Wait(1);
         Assert.Same(p, Player_Manager.instance);
         Assert.Equal(Host.Find("ArenaArrival").transform.position, Pos(p));
+        Host.Hold(30, KeyCode.W);
+        Assert.Equal(2.5f, Vector3.Distance(Host.Find("ArenaArrival").transform.position, Pos(p)), 2);
     }
 
     [Fact]
     public void FireFlickersWaterWavesAndObstaclesInSightTurnTransparent()
     {
-        Player_Manager p = Tribe();
+        Player_Manager p = BackFromArena();
         Light fire = Host.Find("Campfire").GetComponent<Light>();
         MeshFilter water = Host.Find("Water").GetComponent<MeshFilter>();
         var intensities = new HashSet<float>();

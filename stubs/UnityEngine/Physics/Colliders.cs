@@ -162,8 +162,15 @@ namespace UnityEngine
             Vector3 ea = a.Extents, eb = b.Extents, d = a.center - b.center;
             float apart = Math.Max(Math.Abs(d.x) - ea.x - eb.x, Math.Max(Math.Abs(d.y) - ea.y - eb.y, Math.Abs(d.z) - ea.z - eb.z));
             if (apart > 0f) return apart;
-            Vector3 pa = a.Core(b.center);
-            Vector3 pb = b.Core(pa);
+            Nearest(a, b, out Vector3 pa, out Vector3 pb);
+            return (pa - pb).magnitude - a.radius - b.radius;
+        }
+
+        /// <summary>The nearest points of two cores, closed in on by projecting back and forth between them.</summary>
+        private static void Nearest(Shape a, Shape b, out Vector3 pa, out Vector3 pb)
+        {
+            pa = a.Core(b.center);
+            pb = b.Core(pa);
             for (int i = 0; i < 32; i++)
             {
                 Vector3 nextA = a.Core(pb);
@@ -173,12 +180,12 @@ namespace UnityEngine
                 pb = nextB;
                 if (settled) break;
             }
-            return (pa - pb).magnitude - a.radius - b.radius;
         }
 
         /// <summary>
         /// Seen from above: whether a circle at p overlaps the shape's outline, and the sideways
-        /// push that moves the circle out until it just touches.
+        /// push that moves the circle out until it just touches. A box's outline is its shadow
+        /// from straight above, however it is turned.
         /// </summary>
         internal bool Flat(Vector3 p, float r, out Vector3 push)
         {
@@ -191,26 +198,35 @@ namespace UnityEngine
                 push = (d > 1e-6f ? away / d : Vector3.right) * (radius + r - d);
                 return true;
             }
-            Vector3 local = ToLocal(p);
-            float nx = Mathf.Clamp(local.x, -half.x, half.x);
-            float nz = Mathf.Clamp(local.z, -half.z, half.z);
-            float dx = local.x - nx, dz = local.z - nz;
-            float dist = (float)Math.Sqrt(dx * dx + dz * dz);
-            Vector3 localPush;
-            if (dist > 0f)
+            // The upright line through p against the box: apart, the gap between them is level.
+            Shape line = Capsule(new Vector3(p.x, center.y, p.z), 0f, Extents.y + 1f);
+            Nearest(line, this, out Vector3 onLine, out Vector3 onBox);
+            Vector3 gap = new Vector3(onLine.x - onBox.x, 0f, onLine.z - onBox.z);
+            float dist = gap.magnitude;
+            if (dist > 1e-4f)
             {
                 if (dist >= r) return false;
-                localPush = new Vector3(dx, 0f, dz) / dist * (r - dist);
+                push = gap / dist * (r - dist);
+                return true;
             }
-            else
+            // Inside the outline: out across its nearest side. The sides run along the box's
+            // axes seen from above, and the outline reaches as far from the centre as the three
+            // half axes together do.
+            Vector3[] axes = { rotation * new Vector3(half.x, 0f, 0f), rotation * new Vector3(0f, half.y, 0f), rotation * new Vector3(0f, 0f, half.z) };
+            float nearest = float.NegativeInfinity;
+            foreach (Vector3 axis in axes)
             {
-                float ex = half.x - Math.Abs(local.x), ez = half.z - Math.Abs(local.z);
-                localPush = ex < ez
-                    ? new Vector3((local.x < 0f ? -1f : 1f) * (ex + r), 0f, 0f)
-                    : new Vector3(0f, 0f, (local.z < 0f ? -1f : 1f) * (ez + r));
+                Vector3 normal = new Vector3(-axis.z, 0f, axis.x);
+                if (normal.sqrMagnitude < 1e-8f) continue;
+                normal = normal.normalized;
+                float reach = 0f;
+                foreach (Vector3 other in axes) reach += Math.Abs(Vector3.Dot(normal, other));
+                float along = Vector3.Dot(normal, p - center);
+                float depth = Math.Abs(along) - reach;
+                if (depth <= nearest) continue;
+                nearest = depth;
+                push = normal * ((along < 0f ? -1f : 1f) * (r - depth));
             }
-            push = rotation * localPush;
-            push.y = 0f;
             return true;
         }
 

@@ -98,6 +98,14 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(state, (float)normalizedTime);
 
+        /// <summary>For the host: the state playing, then each whole-number parameter with its value.</summary>
+        public string Describe()
+        {
+            string shown = state == "" ? "(none)" : state;
+            foreach (var parameter in ints) shown += ", " + parameter.Key + " " + parameter.Value;
+            return shown;
+        }
+
         /// <summary>Always false: states change at once, with no blending.</summary>
         public bool IsInTransition(int layerIndex) => false;
 
