@@ -51,11 +51,12 @@ public class PauseMenu : MonoBehaviour
 
     /// <summary>
     /// Unpauses before loading, since the menu and the cutscene have no PauseMenu to restore
-    /// timeScale.
+    /// timeScale, and drops the kept player so that the new game starts with the scene's own.
     /// </summary>
     public void MainMenuButton()
     {
         Play();
+        Destroy(Player_Manager.instance.gameObject);
         SceneManager.LoadScene("Main Menu");
     }
 }

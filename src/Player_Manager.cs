@@ -68,8 +68,8 @@ public class Player_Manager : MonoBehaviour
     {
         damageFeedback = FindFirstObjectByType<PlayerDamageFeedback>();
 
-        // The instance from the first scene survives reloads, and a duplicate coming from a
-        // reloaded scene destroys itself.
+        // The instance from the first scene survives scene loads (a death or the menu drops it),
+        // and a duplicate coming from a later scene destroys itself.
         if (instance != null && instance != this)
         {
             Destroy(gameObject);
@@ -110,7 +110,9 @@ public class Player_Manager : MonoBehaviour
         {
             Debug.Log("☠️ O jogador morreu!");
             animatorController.SetDead();
-            // Death reloads the active scene right away.
+            // Death drops the kept player and reloads the active scene right away, so the
+            // reloaded scene's own player takes over with full health.
+            Destroy(gameObject);
             SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
         }
         else

@@ -224,7 +224,9 @@ public class Player_Movement : MonoBehaviour
 
             if (Player_Manager.instance.Health <= 0)
             {
-                // Reloading the active scene is the only death handling shown here.
+                // Death drops the kept player and reloads the active scene, as in
+                // Player_Manager.TakeDamage.
+                Destroy(gameObject);
                 SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
             }
         }

@@ -111,12 +111,24 @@ public class PlayerTests
 
         Host.Wait(95);
         GameObject ground = Host.Find("Ground");
+        Player.position = new Vector3(3f, 0f, 3f);
         pm.TakeDamage(pm.Health);
         Host.Wait(1);
         Assert.True(ground == null);
         Host.Find("Ground");
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
-        Assert.Same(pm, Player_Manager.instance);
+        // The dead player is dropped: the reloaded scene's own one starts at Spawn0 with full health.
+        Assert.True(pm == null);
+        Assert.Equal((10, Vector3.zero), (Player_Manager.instance.Health, Player.position));
+
+        Host.Wait(1);
+        pm = Player_Manager.instance;
+        pm.Health = 1;
+        enemy = Host.Find("Patroller").transform.position;
+        Player.position = new Vector3(enemy.x, 0f, enemy.z);
+        Host.Wait(2);
+        Assert.True(pm == null);
+        Assert.Equal((10, Vector3.zero), (Player_Manager.instance.Health, Player.position));
     }
 
     [Fact]

@@ -58,6 +58,11 @@ public class TribeTests
         Host.Wait(1);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Assert.Equal((1f, false), (Time.timeScale, PauseMenu.Paused));
+        // The kept player is dropped, so a new game starts with the Tribe's own at Spawn0.
+        Assert.True(p == null);
+        SceneManager.LoadScene("Tribe");
+        Host.Wait(1);
+        Assert.Equal((10, Vector3.zero), (Player_Manager.instance.Health, Pos(Player_Manager.instance)));
         File.Delete(PlayerPrefs.FilePath);
     }
 
