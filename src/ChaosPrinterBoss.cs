@@ -236,12 +236,13 @@ public class ChaosPrinterBoss : MonoBehaviour
     }
 
     /// <summary>
-    /// Jitters only horizontally, then snaps back to the position saved at the start.
+    /// Jitters only horizontally, then takes its own last offset back off, so a body moved by its
+    /// agent or a second hit's shake is not snapped back to an old position.
     /// </summary>
     IEnumerator Shake(float intensity = 0.08f, float duration = 0.15f)
     {
         Transform target = bossVisualTransform != null ? bossVisualTransform : transform;
-        Vector3 originalPos = target.position;
+        Vector3 lastOffset = Vector3.zero;
         float elapsed = 0f;
 
         while (elapsed < duration)
@@ -249,13 +250,14 @@ public class ChaosPrinterBoss : MonoBehaviour
             Vector3 offset = Random.insideUnitSphere * intensity;
             offset.y = 0; // Evita que o boss tremende na vertical
 
-            target.position = originalPos + offset;
+            target.localPosition += offset - lastOffset;
+            lastOffset = offset;
 
             elapsed += Time.deltaTime;
             yield return null;
         }
 
-        target.position = originalPos;
+        target.localPosition -= lastOffset;
     }
 
     /// <summary>

@@ -58,16 +58,13 @@ public class CrangLegController : MonoBehaviour //Controller to move legs of a C
 
     void ManageLegs()
     {
-        // Legs freeze in place while the agent is slower than minimumMoveSpeed, so an idle crang
-        // does not shuffle.
-        if (agent == null || agent.velocity.magnitude < minimumMoveSpeed)
-        {
-            return;
-        }
+        // Legs start no step while the agent is slower than minimumMoveSpeed, so an idle crang
+        // does not shuffle; a step already under way still finishes its arc below.
+        bool canStep = agent != null && agent.velocity.magnitude >= minimumMoveSpeed;
 
         foreach (var leg in legs)
         {
-            if (!leg.isMoving)
+            if (canStep && !leg.isMoving)
             {
                 RaycastHit hit;
 
@@ -77,7 +74,8 @@ public class CrangLegController : MonoBehaviour //Controller to move legs of a C
                     // current animated position.
                     if (Vector3.Distance(leg.newPosition, hit.point) > stepDistance)
                     {
-                        StartCoroutine(MoveLeg(leg, hit.point + Vector3.up * stepHeight));
+                        // The foot lands on the ground; the arc below gives the lift.
+                        StartCoroutine(MoveLeg(leg, hit.point));
                         // Only one step starts per frame, which staggers the legs instead of
                         // lifting them all together.
                         break; // max 1 legs moving per frame

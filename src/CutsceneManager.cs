@@ -150,8 +150,9 @@ public class CutsceneManager : MonoBehaviour
     IEnumerator ShakeFrame()
     {
         RectTransform frameRect = frames[currentFrame].GetComponent<RectTransform>();
-        // The rest position is saved so the frame always snaps back after the random jitter.
-        Vector3 originalPos = frameRect.anchoredPosition;
+        // Each shake takes its own last offset back off, so the frame always returns to rest after
+        // the random jitter, even when a second click shakes it while this one runs.
+        Vector2 lastOffset = Vector2.zero;
 
         float elapsed = 0f;
 
@@ -159,12 +160,14 @@ public class CutsceneManager : MonoBehaviour
         {
             float offsetX = Random.Range(-1f, 1f) * shakeMagnitude;
             float offsetY = Random.Range(-1f, 1f) * shakeMagnitude;
-            frameRect.anchoredPosition = originalPos + new Vector3(offsetX, offsetY, 0);
+            Vector2 offset = new Vector2(offsetX, offsetY);
+            frameRect.anchoredPosition += offset - lastOffset;
+            lastOffset = offset;
             elapsed += Time.deltaTime;
             yield return null;
         }
 
-        frameRect.anchoredPosition = originalPos;
+        frameRect.anchoredPosition -= lastOffset;
     }
     IEnumerator FadeAndDestroyLeaf(GameObject leaf, float delay, float fadeDuration)
     {
@@ -350,6 +353,7 @@ public class CutsceneManager : MonoBehaviour
         animFrame5Controller.SetTrigger("Play");
 
         // Espera animação terminar
+        yield return null; // frame delay para garantir troca de estado
         yield return new WaitUntil(() =>
             animFrame5Controller.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1f &&
             !animFrame5Controller.IsInTransition(0)
@@ -455,8 +459,8 @@ public class CutsceneManager : MonoBehaviour
     }
     IEnumerator SliderDownThenEnd()
     {
-        // Animates frame4Slider but hides sceneSlider.
-        yield return StartCoroutine(SliderLerp(frame4Slider, 1f, 0f, 0.5f));
+        // Animates sceneSlider down, then hides it.
+        yield return StartCoroutine(SliderLerp(sceneSlider, 1f, 0f, 0.5f));
         sceneSlider.interactable = false;
         sceneSlider.gameObject.SetActive(false);
         sliderDone = true;

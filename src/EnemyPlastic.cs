@@ -12,9 +12,10 @@ public class EnemyPlastic : MonoBehaviour
     {
         health -= amount;
 
-        // Any hit that brings health to zero or below triggers death. Amounts larger than the
-        // remaining health still end up here.
-        if (health <= 0)
+        // Only the hit that brings health to zero or below triggers death, so a second hit before
+        // the deferred destroy does not die again. Amounts larger than the remaining health still
+        // end up here.
+        if (health <= 0 && health + amount > 0)
         {
             Die();
         }

@@ -33,6 +33,7 @@ public class Enemy_Controller : MonoBehaviour
     public Rigidbody rb;
     private Renderer enemyRenderer;
     private Color originalColor;
+    private bool isFlashing;
 
     private void Awake()
     {
@@ -68,8 +69,8 @@ public class Enemy_Controller : MonoBehaviour
 
 
 
-        // The state color is reapplied every frame, so the black flash from FlashBlack is
-        // overwritten on the very next Update.
+        // The state color is reapplied every frame, except while FlashBlack holds the black
+        // flash.
         ChangeEnemyColor(state);
 
         switch (state)
@@ -184,14 +185,16 @@ public class Enemy_Controller : MonoBehaviour
 
     private IEnumerator FlashBlack()
     {
+        isFlashing = true;
         enemyRenderer.material.color = Color.black;
         yield return new WaitForSeconds(1f);
         enemyRenderer.material.color = originalColor;
+        isFlashing = false;
     }
 
     private void ChangeEnemyColor(int state)
     {
-        if (enemyRenderer == null) return;
+        if (enemyRenderer == null || isFlashing) return;
 
         switch (state)
         {

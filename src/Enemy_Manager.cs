@@ -79,7 +79,8 @@ public class Enemy_Manager : MonoBehaviour
     }
     protected virtual void Start()
     {
-        player = GameObject.FindWithTag("Player").transform;
+        // With no player in the scene yet this stays null, and the rest of Start still runs.
+        player = GameObject.FindWithTag("Player")?.transform;
         agent = GetComponent<NavMeshAgent>();
         rb = GetComponent<Rigidbody>();
         rend = GetComponentInChildren<Renderer>();

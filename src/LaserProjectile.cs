@@ -11,6 +11,7 @@ public class LaserProjectile : MonoBehaviour
     private Vector3 direction;
     private Vector3 startPosition;
     private bool initialized = false;
+    private Rigidbody rb;
 
     [Header("🔧 Propriedades do Projétil")]
     public int damage = 2;
@@ -29,12 +30,12 @@ public class LaserProjectile : MonoBehaviour
         lifeTime = projectileLife;
         initialized = true;
 
-        Rigidbody rb = GetComponent<Rigidbody>();
+        rb = GetComponent<Rigidbody>();
         if (rb != null)
         {
             rb.useGravity = false;
-            // The body also gets the same velocity while Update moves the transform, so both move
-            // the shot along the same direction.
+            // The body's velocity moves the shot, and Update moves the transform only when there
+            // is no body, so the shot flies at speed either way.
             rb.linearVelocity = direction * speed;
 
             rb.collisionDetectionMode = CollisionDetectionMode.ContinuousDynamic;
@@ -48,7 +49,8 @@ public class LaserProjectile : MonoBehaviour
         if (!initialized) return;
 
         // Does nothing until Initialize is called, which keeps an uninitialized projectile still.
-        transform.position += direction * speed * Time.deltaTime;
+        if (rb == null)
+            transform.position += direction * speed * Time.deltaTime;
 
         // Se atingir a distância máxima, destrói o projétil
         if (Vector3.Distance(startPosition, transform.position) >= maxDistance)

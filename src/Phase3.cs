@@ -12,6 +12,7 @@ public class Phase3
     private int dashCount = 0;
     private int currentWaypointIndex = 0;
     private OverheatState overheatState;
+    private bool isCycleStarted = false;
 
     public Phase3(ChaosPrinterBoss boss)
     {
@@ -38,8 +39,8 @@ public class Phase3
             return;
         }
 
-        // Ataque só se não estiver dashando ainda
-        if (!boss.isDashing)
+        // Ataque só se não estiver dashando ainda, e só depois da pausa de entrada
+        if (isCycleStarted && !boss.isDashing)
         {
             boss.StartCoroutine(PerformDash());
         }
@@ -56,8 +57,8 @@ public class Phase3
     }
     private IEnumerator DelayedStart()
     {
-        // The boss is invulnerable during this intro pause. Dashing is not held back by it,
-        // because Update starts dashes as soon as isActive is set.
+        // The boss is invulnerable during this intro pause, and Update starts no dash before
+        // StartDashCycle below.
         yield return new WaitForSeconds(5f); // 👈 pausa de 5 segundos
         boss.SetInvulnerable(false);
         StartDashCycle();
@@ -71,6 +72,7 @@ public class Phase3
 
     public void StartDashCycle()
     {
+        isCycleStarted = true;
         dashCount = 0;
         currentWaypointIndex = Random.Range(0, boss.phase3DashWaypoints.Length);
     }

@@ -12,6 +12,7 @@ public class Phase4
     private int dashCount = 0;
     private int currentWaypointIndex = 0;
     private OverheatState overheatState;
+    private bool isCycleReady = false;
 
     // Controle para multiplicação
     private int currentDashesPerCycle = 1;  // começa 1 dash
@@ -43,10 +44,11 @@ public class Phase4
             return;
         }
 
-        if (!boss.isDashing)
+        if (isCycleReady && !boss.isDashing)
         {
-            // PerformDashCycle runs several dashes. boss.isDashing goes false between them, and
-            // during that gap Update can start another cycle.
+            // PerformDashCycle runs several dashes. boss.isDashing goes false between them, so a
+            // cycle starts only once StartDashCycle has readied it, after the intro or an overheat.
+            isCycleReady = false;
             boss.StartCoroutine(PerformDashCycle());
         }
     }
@@ -79,6 +81,7 @@ public class Phase4
 
     public void StartDashCycle()
     {
+        isCycleReady = true;
         dashCount = 0;
         currentWaypointIndex = Random.Range(0, boss.phase4DashWaypoints.Length);
     }

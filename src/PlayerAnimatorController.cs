@@ -59,8 +59,8 @@ public class PlayerAnimatorController : MonoBehaviour
 
         if (comboStep > 0)
         {
-            // comboStep and contador add to the same timer, so while both are above 0 it runs
-            // twice as fast.
+            // comboStep and contador share this timer; the counter's own timeout below runs only
+            // while comboStep is 0, so the timer advances once a frame.
             comboTimer += Time.deltaTime;
             if (comboTimer > comboResetTime)
             {
@@ -70,11 +70,12 @@ public class PlayerAnimatorController : MonoBehaviour
 
 
         //PROGRAMA QUE RESETA O CONTADOR SE PASSAR UM TEMPO
-        if (contador > 0)
+        if (contador > 0 && comboStep == 0)
         {
             comboTimer += Time.deltaTime;
             if (comboTimer > comboResetTime)
             {
+                comboTimer = 0f;
                 contador = 0;  // Reseta o contador após o timeout
                 animator.SetBool("isAttacking", false); // Desativa a transição
             }
@@ -84,8 +85,7 @@ public class PlayerAnimatorController : MonoBehaviour
     // Método de ataque
     public void OnAttackInput()
     {
-        // Without an open combo window, a press at step 1 or 2 fires no trigger but still runs the
-        // increment below.
+        // Without an open combo window, a press at step 1 or 2 fires no trigger.
         if (comboStep == 0)
         {
             animator.SetTrigger(Combo_1);
@@ -105,17 +105,14 @@ public class PlayerAnimatorController : MonoBehaviour
             comboTimer = 0f;
         }
 
-        // The branches above reset comboStep, and this increment then raises it again, capped at
-        // 2; after Combo_3, for example, it ends at 1, not 0.
-        comboStep++;
-        if (comboStep >= 2)
-            comboStep = 2;
+        // The branches above set the next comboStep themselves. A press uses up the window, so the
+        // next step waits for its animation to open it again.
+        isComboWindowOpen = false;
     }
 
     public void OpenComboWindow()
     {
-        // This only opens the window; it stays open until ResetCombo does not close it either, so
-        // once open it remains open.
+        // This only opens the window; the next attack press closes it.
         isComboWindowOpen = true;
     }
 

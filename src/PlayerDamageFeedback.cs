@@ -94,10 +94,13 @@ public class PlayerDamageFeedback : MonoBehaviour
         isPulsing = true;
         float timer = 0f;
 
+        // Copies, because the renderer's own material is the one the pulse blends. Empty slots are
+        // skipped here as in the loops below.
         Material[] originalMaterials = new Material[bodyRenderers.Length];
         for (int i = 0; i < bodyRenderers.Length; i++)
         {
-            originalMaterials[i] = bodyRenderers[i].material;
+            if (bodyRenderers[i] != null)
+                originalMaterials[i] = new Material(bodyRenderers[i].material);
         }
 
         while (timer < duration)
@@ -116,8 +119,7 @@ public class PlayerDamageFeedback : MonoBehaviour
             yield return null;
         }
 
-        // The saved material references are put back once the duration ends. Null renderers are
-        // skipped.
+        // The saved copies are put back once the duration ends. Null renderers are skipped.
         for (int i = 0; i < bodyRenderers.Length; i++)
         {
             if (bodyRenderers[i] != null)

@@ -52,8 +52,9 @@ public class Player_Attack : MonoBehaviour
         }
 
         // Pressing starts the timer and releasing picks the attack by hold time. With threshold
-        // 0.5, a 0.3 s hold gives a light attack and a 0.6 s hold gives a heavy one.
-        if (Input.GetMouseButtonDown(0) && canAttack)
+        // 0.5, a 0.3 s hold gives a light attack and a 0.6 s hold gives a heavy one. A press with
+        // LeftShift held is the dash attack below and starts no charge.
+        if (Input.GetMouseButtonDown(0) && canAttack && !Input.GetKey(KeyCode.LeftShift))
         {
             attackStartTime = Time.time;
             isChargingHeavy = true;

@@ -10,6 +10,7 @@ public class Player_StunHandler : MonoBehaviour
     private Player_Movement movementScript;
     private CharacterController controller;
     private bool wasMovementEnabled = true;
+    private bool isStunned = false;
 
     private void Awake()
     {
@@ -33,8 +34,11 @@ public class Player_StunHandler : MonoBehaviour
             return;
 
         // Remembers the prior state so recovery does not turn on a movement script that was
-        // already off before the stun.
-        wasMovementEnabled = movementScript.enabled;
+        // already off before the stun. A stun during another keeps the state from before the
+        // first, which the first stun turned off.
+        if (!isStunned)
+            wasMovementEnabled = movementScript.enabled;
+        isStunned = true;
 
         if (wasMovementEnabled)
         {
@@ -54,6 +58,7 @@ public class Player_StunHandler : MonoBehaviour
     private IEnumerator RecoverFromStun(float delay)
     {
         yield return new WaitForSeconds(delay);
+        isStunned = false;
 
         if (controller != null && !controller.enabled)
         {

@@ -28,6 +28,8 @@ public class UIManager : MonoBehaviour
 
     public TMP_Text paperText, metalText, plasticText, circuitsText, glassText;
 
+    private Coroutine xpFade, materialFade;
+
     private void Awake()
     {
         // A second UIManager destroys its whole GameObject, not only this component.
@@ -100,7 +102,10 @@ public class UIManager : MonoBehaviour
         xpEffectText.text = $"{currentXP} + {amount}"; // Mostra o aumento no estilo "Vida: 85 + 10"
 
         // Inicia a animação de fade-in e depois fade-out
-        StartCoroutine(FadeXP());
+        // A fade still running is stopped first, so that it does not hide the group under this
+        // gain.
+        if (xpFade != null) StopCoroutine(xpFade);
+        xpFade = StartCoroutine(FadeXP());
     }
 
     private IEnumerator FadeXP()
@@ -142,9 +147,10 @@ public class UIManager : MonoBehaviour
 
     public void ShowMaterialGain(string materialType, int amount)
     {
-        // Each gain starts its own coroutine on the shared panel, so overlapping gains restart its
-        // alpha.
-        StartCoroutine(FadeMaterial(materialType, amount));
+        // Each gain restarts the fade on the shared panel, stopping the one still running so that
+        // it does not hide the panel under the newer gain.
+        if (materialFade != null) StopCoroutine(materialFade);
+        materialFade = StartCoroutine(FadeMaterial(materialType, amount));
     }
 
     private IEnumerator FadeMaterial(string type, int amount)

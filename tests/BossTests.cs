@@ -71,13 +71,15 @@ public class BossTests
         Host.Wait(2);
         Assert.True(boss.currentEnemies.Count == 0 && Live == 0 && boss.isVulnerable && !Shield);
         Hit(7);
-        Assert.Equal(293f, boss.CurrentHealth);
+        boss.TakeDamage(); // a second hit within the first one's shake
+        Assert.Equal(286f, boss.CurrentHealth);
         Assert.True(Face("takeDamage"));
         Host.Wait(8);
         Assert.True(Face("Angry"));
         Host.Wait(270);
         Assert.True(boss.isVulnerable);
-        Assert.Equal(293f / 300f, Host.Find("BossHealthFill").GetComponent<Image>().fillAmount, 3);
+        Assert.Equal(286f / 300f, Host.Find("BossHealthFill").GetComponent<Image>().fillAmount, 3);
+        Assert.True(Host.Find("BossVisual").transform.localPosition.magnitude < 1e-4f); // back at rest on its body
         Host.Wait(20);
         Assert.True(Shield && !boss.isVulnerable);
     }
@@ -122,7 +124,8 @@ public class BossTests
     {
         ChaosPrinterBoss boss = Arrange(Phase.Phase2, 201f);
         Assert.Equal(Phase.Phase3, boss.currentPhase);
-        Until(() => boss.isDashing, 300);
+        Assert.InRange(Until(() => boss.isDashing, 600), 540, 560); // after the loading delay and the phase's 5 s pause
+        Assert.True(boss.isVulnerable);
         GameObject trail = null;
         Until(() => (trail = Host.FindAll("DashTrail(Clone)").Find(t => Vector3.Distance(t.transform.position, boss.transform.position) > 4f)) != null, 60);
         int health = Player_Manager.instance.Health;
@@ -136,7 +139,7 @@ public class BossTests
         {
             dashes += boss.isDashing && !was ? 1 : 0;
             was = boss.isDashing;
-            return boss.isVulnerable;
+            return Face("Stun");
         }, 300);
         Assert.Equal(3, dashes);
         Assert.True(!boss.isDashing && !Shield && Face("Stun"));
@@ -150,7 +153,7 @@ public class BossTests
     {
         ChaosPrinterBoss boss = Arrange(Phase.Phase3, 151f);
         Assert.Equal(Phase.Phase4, boss.currentPhase);
-        Until(() => boss.isDashing, 300);
+        Assert.InRange(Until(() => boss.isDashing, 600), 540, 560);
         Until(() => !boss.isDashing, 100);
         Host.Wait(3);
         Assert.Equal(4, boss.currentEnemies.Count);
@@ -174,20 +177,21 @@ public class BossTests
     {
         ChaosPrinterBoss boss = Arrange(Phase.Phase2, 201f);
         Vector3 start = boss.transform.position;
-        Until(() => Vector3.Distance(start, boss.transform.position) > 1f, 400);
+        Until(() => Vector3.Distance(start, boss.transform.position) > 1f, 600);
         Vector3 ahead = -boss.transform.forward; // the model faces backwards
         P.position = boss.transform.position + ahead * 2.6f; // in its way
         Vector3 from = P.position;
         int health = Player_Manager.instance.Health;
         Player_Movement movement = P.GetComponent<Player_Movement>();
         Until(() => !movement.enabled, 40);
+        P.GetComponent<Player_StunHandler>().Stun(1.2f); // a second stun during the first
         Assert.Equal(health - 3, Player_Manager.instance.Health);
         Assert.False(P.GetComponent<CharacterController>().enabled);
         Vector3 thrown = P.position - from;
         Assert.True(Vector3.Angle(new Vector3(thrown.x, 0f, thrown.z), ahead) < 30f && thrown.magnitude > 1f && P.position.y > 1f);
 
         Vector3 at = P.position;
-        KeyCode back = ahead.x + ahead.z > 0f ? KeyCode.S : KeyCode.W; // away from the wall it was thrown at
+        KeyCode back = at.x > 0f == at.z > 0f ? (at.x > 0f ? KeyCode.S : KeyCode.W) : (at.x > 0f ? KeyCode.A : KeyCode.D); // toward the centre
         Host.Hold(55, back);
         Assert.False(movement.enabled);
         Assert.True(Vector3.Distance(new Vector3(at.x, 0f, at.z), new Vector3(P.position.x, 0f, P.position.z)) < 2f);
@@ -202,9 +206,8 @@ public class BossTests
     public void KillingHitEndsTheFightAndTheBossFallsThenTheExitOpens()
     {
         ChaosPrinterBoss boss = Arrange(Phase.Phase3, 151f);
-        Until(() => boss.isVulnerable, 400);
+        Until(() => boss.currentEnemies.Count > 0, 700); // after its first dash
         Host.Wait(3);
-        Assert.NotEmpty(boss.currentEnemies);
         Hit(150);
         Assert.True(boss.CurrentHealth <= 0f);
         Assert.True(boss.currentEnemies.Count == 0 && !boss.NavMeshAgent.enabled);

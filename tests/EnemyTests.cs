@@ -79,6 +79,22 @@ public class EnemyTests
         Host.Wait(14);
         Host.Hold(1, KeyCode.LeftShift, KeyCode.Mouse0);
         Assert.Equal(1, log.Count("Dash Attack with Default"));
+        Host.Wait(1);
+        Assert.Equal(2, log.Count("Light Attack")); // its release charged no attack
+
+        // Each combo step waits for the window that the last step's animation opens at its end.
+        Animator animator = player.GetComponent<Animator>();
+        bool Press(int after, string state)
+        {
+            Host.Wait(after);
+            Host.Hold(1, KeyCode.Mouse0);
+            Host.Wait(1);
+            return animator.GetCurrentAnimatorStateInfo(0).IsName(state);
+        }
+        Assert.True(Press(60, "Combo_1"));
+        Assert.True(Press(24, "Combo_2"));
+        Assert.True(Press(13, "Combo_2")); // before Combo_2 has opened its window
+        Assert.True(Press(12, "Combo_3"));
     }
 
     [Fact]
@@ -147,8 +163,12 @@ public class EnemyTests
         }
         Host.Wait(60);
         Assert.Contains(legs, l => (l.position - planted[Array.IndexOf(legs, l)]).magnitude > 1f); // a step
+        CrangLegController walker = Host.Find("Crang").GetComponent<CrangLegController>();
+        Until(() => walker.legs.Exists(l => l.isMoving && l.lerp > 0.2f), 60);
         Vector3 at = Host.Find("Crang").transform.position;
-        Teleport(player, at.x - 8f, at.z + 8f);
+        Teleport(player, at.x - 8f, at.z + 8f); // it stops with a foot in the air
+        Host.Wait(20);
+        Assert.All(legs, l => Assert.Equal(0f, l.position.y, 3)); // every foot down on the ground
         Until(() => Host.FindAll("Saw(Clone)").Count == 2, 90);
         Assert.True(Pm.Health < 10);
         Until(() => Host.FindAll("Saw(Clone)").Count == 0, 300);
@@ -176,6 +196,12 @@ public class EnemyTests
         Host.Wait(60);
         Assert.Empty(Host.FindAll("Laser(Clone)"));
         Assert.Equal(8, Pm.Health);
+
+        // A shot with a body of its own flies at its speed, not twice it.
+        LaserProjectile shot = new GameObject("Shot", typeof(Rigidbody)).AddComponent<LaserProjectile>();
+        shot.Initialize(new Vector3(0f, 5f, 0f), new Vector3(10f, 5f, 0f), 6f, 5f);
+        Host.Wait(30);
+        Assert.Equal(3f, shot.transform.position.x, 1);
     }
 
     [Fact]
@@ -201,6 +227,12 @@ public class EnemyTests
             Assert.Equal(1 + i, log.Count("Mosca causou"));
             Host.Wait(60);
         }
+
+        UnityEngine.Object.Destroy(player);
+        Host.Wait(1);
+        Enemy_MoscaBarata late = UnityEngine.Object.Instantiate(mosca).GetComponent<Enemy_MoscaBarata>();
+        Host.Wait(2); // it starts with no player in the scene
+        Assert.NotNull(late.agent);
     }
 
     [Fact]
@@ -236,6 +268,7 @@ public class EnemyTests
         Host.Wait(1);
         Assert.Equal(0, deaths);
         plastic.TakeDamage(1);
+        plastic.TakeDamage(1); // before the destroy
         Host.Wait(1);
         Assert.Equal(1, deaths);
         Assert.True(plastic == null);

@@ -1,3 +1,4 @@
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -101,6 +102,15 @@ public class PlayerTests
         Assert.False(pm.IsInvulnerable());
         Assert.Equal(skin, body.color);
         Assert.Equal(0f, flash.color.a);
+
+        // The invulnerability pulse blends the body toward its material, then puts the skin back.
+        PlayerDamageFeedback feedback = flash.GetComponent<PlayerDamageFeedback>();
+        typeof(PlayerDamageFeedback).GetField("pulseMaterial", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(feedback, new Material("Pulse", "_Color") { color = Color.cyan });
+        feedback.TriggerInvulnerabilityFeedback(0.5f);
+        Host.Wait(10);
+        Assert.NotEqual(skin, pm.renderers[0].material.color);
+        Host.Wait(30);
+        Assert.Equal(skin, pm.renderers[0].material.color);
 
         Vector3 enemy = Host.Find("Patroller").transform.position;
         Player.position = new Vector3(enemy.x, 0f, enemy.z);

@@ -16,6 +16,8 @@ namespace UnityEngine
             this.y = y;
         }
 
+        public static Vector2 zero => new Vector2(0f, 0f);
+
         public float sqrMagnitude => x * x + y * y;
         public float magnitude => MathF.Sqrt(sqrMagnitude);
 
