@@ -280,6 +280,6 @@ public class Enemy_Manager : MonoBehaviour
     {
         // With health 3 of maxHealth 5, the fill is 0.6. Negative health gives a negative value,
         // which the UI Image clamps to 0.
-        health_Bar.fillAmount = (float)health / (float)maxHealth;
+        health_Bar.fillAmount = (float)health / maxHealth;
     }
 }
