@@ -58,8 +58,7 @@ public class Phase2
             boss.frontTransform.rotation = Quaternion.Slerp(boss.frontTransform.rotation, lookRotation, Time.deltaTime * 10f);
 
             // Rotação lógica constante (baseada só no direção, não distância)
-            Quaternion faceMovement = Quaternion.LookRotation(direction.normalized) * Quaternion.Euler(0f, 180f, 0f);
-            boss.transform.rotation = Quaternion.Slerp(boss.transform.rotation, faceMovement, Time.deltaTime * 3f); // valor ajustável
+            boss.transform.rotation = Quaternion.Slerp(boss.transform.rotation, lookRotation, Time.deltaTime * 3f); // valor ajustável
         }
 
         // The boss only retreats, stepping circleDistance straight away from the player. Outside

@@ -113,14 +113,8 @@ public class Player_Movement : MonoBehaviour
         }
 
 
-        float x = Input.GetAxisRaw("Horizontal");
-        float z = Input.GetAxisRaw("Vertical");
-
-        // Entrada crua para movimento isométrico
-        Vector3 inputDir = new Vector3(x, 0f, z);
-
         // Rotaciona para o espaço isométrico
-        moveDir = Quaternion.Euler(0f, isometricAngle, 0f) * inputDir;
+        moveDir = Quaternion.Euler(0f, isometricAngle, 0f) * move;
 
         if (Input.GetKeyDown(KeyCode.Space) && canJump && controller.isGrounded)
         {
