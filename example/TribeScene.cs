@@ -150,13 +150,13 @@ public static partial class Scenes
         Paint(saw, Color.gray);
         saw.AddComponent<SerraBumerangue>().obstacleLayers = Mask("Obstacle", "Wall");
         thrower.serraPrefab = saw;
-        CrangLegController legs = crang.AddComponent<CrangLegController>();
-        legs.groundLayer = Mask("Ground");
-        legs.agent = crang.GetComponent<NavMeshAgent>();
+        CrangLegController legController = crang.AddComponent<CrangLegController>();
+        legController.groundLayer = Mask("Ground");
+        legController.agent = crang.GetComponent<NavMeshAgent>();
         for (int i = 0; i < 4; i++)
         {
             Vector3 corner = new Vector3(i % 2 == 0 ? -0.8f : 0.8f, 1f, i < 2 ? -0.8f : 0.8f);
-            legs.legs.Add(new Leg
+            legController.legs.Add(new Leg
             {
                 name = "Leg" + i,
                 ikTarget = Obj("LegTarget" + i, crang.transform, corner - Vector3.up).transform,

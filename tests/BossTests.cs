@@ -134,11 +134,11 @@ public class BossTests
         Assert.Equal(health - 1, Player_Manager.instance.Health);
 
         int dashes = 1;
-        bool was = true;
+        bool wasDashing = true;
         Until(() =>
         {
-            dashes += boss.isDashing && !was ? 1 : 0;
-            was = boss.isDashing;
+            dashes += boss.isDashing && !wasDashing ? 1 : 0;
+            wasDashing = boss.isDashing;
             return Face("Stun");
         }, 300);
         Assert.Equal(3, dashes);
@@ -265,7 +265,7 @@ public class BossTests
         Assert.True(Face("Stun"));
     }
 
-    class Step
+    class LoggingState
     {
         public string name;
         public List<string> log;
@@ -279,9 +279,9 @@ public class BossTests
     {
         List<string> log = new List<string>();
         BossStateMachine machine = new BossStateMachine();
-        machine.Initialize(new Step { name = "a", log = log });
+        machine.Initialize(new LoggingState { name = "a", log = log });
         machine.Update();
-        machine.ChangeState(new Step { name = "b", log = log });
+        machine.ChangeState(new LoggingState { name = "b", log = log });
         machine.Update();
         machine.ChangeState("no hooks");
         machine.Update();
