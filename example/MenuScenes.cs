@@ -33,8 +33,8 @@ public static partial class Scenes
         CutsceneManager cut = canvas.gameObject.AddComponent<CutsceneManager>();
         cut.canvas = canvas;
         cut.frames = new GameObject[5];
-        cut.frameFades = new CanvasGroup[5];
-        for (int i = 0; i < 5; i++)
+        cut.frameFades = new CanvasGroup[cut.frames.Length];
+        for (int i = 0; i < cut.frames.Length; i++)
         {
             cut.frames[i] = Ui("Frame" + (i + 1), canvas.transform);
             cut.frameFades[i] = cut.frames[i].AddComponent<CanvasGroup>();

@@ -22,8 +22,8 @@ public static partial class Scenes
 
         // Three body renderers with their own materials; the outline keeps its colour when hit.
         string[] parts = { "Body", "Head", "Outline" };
-        SkinnedMeshRenderer[] renderers = new SkinnedMeshRenderer[3];
-        for (int i = 0; i < 3; i++)
+        SkinnedMeshRenderer[] renderers = new SkinnedMeshRenderer[parts.Length];
+        for (int i = 0; i < parts.Length; i++)
         {
             renderers[i] = Obj(parts[i], player.transform, new Vector3(0f, 0.5f + 0.6f * i, 0f)).AddComponent<SkinnedMeshRenderer>();
             Material m = new Material("Player " + parts[i], "_Color", "_Emission");

@@ -3,7 +3,6 @@ using System.IO;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 using static Play;
@@ -19,11 +18,11 @@ public class EnemyTests
 
     sealed class Log : IDisposable
     {
-        readonly TextWriter was = Console.Out;
+        readonly TextWriter originalOut = Console.Out;
         readonly StringWriter seen = new StringWriter();
         public Log() => Console.SetOut(seen);
         public int Count(string line) => seen.ToString().Split(line).Length - 1;
-        public void Dispose() => Console.SetOut(was);
+        public void Dispose() => Console.SetOut(originalOut);
     }
 
     static void Teleport(GameObject go, float x, float z) => go.transform.position = new Vector3(x, 0f, z);
@@ -155,8 +154,8 @@ public class EnemyTests
     {
         GameObject player = Tribe().gameObject;
         Transform[] legs = new Transform[4];
-        Vector3[] planted = new Vector3[4];
-        for (int i = 0; i < 4; i++)
+        Vector3[] planted = new Vector3[legs.Length];
+        for (int i = 0; i < legs.Length; i++)
         {
             legs[i] = Host.Find("LegTarget" + i).transform;
             planted[i] = legs[i].position;

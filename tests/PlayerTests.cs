@@ -125,7 +125,7 @@ public class PlayerTests
         pm.TakeDamage(pm.Health);
         Host.Wait(1);
         Assert.True(ground == null);
-        Host.Find("Ground");
+        Assert.NotEmpty(Host.FindAll("Ground"));
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);
         // The dead player is dropped: the reloaded scene's own one starts at Spawn0 with full health.
         Assert.True(pm == null);
