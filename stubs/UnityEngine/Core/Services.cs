@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float time { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         internal static int frameCount { get; private set; }
 
         internal static void Advance(float step)
@@ -26,7 +25,6 @@ namespace UnityEngine
             deltaTime = 0f;
             time = 0f;
             timeScale = 1f;
-            fixedDeltaTime = 0.02f;
             frameCount = 0;
         }
     }

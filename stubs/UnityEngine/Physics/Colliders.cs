@@ -35,13 +35,12 @@ namespace UnityEngine
     /// <summary>A ball; its radius grows with the largest axis of the scale.</summary>
     public class SphereCollider : Collider
     {
-        public Vector3 center { get; } = Vector3.zero;
         public float radius { get; set; } = 0.5f;
 
         internal override Shape WorldShape()
         {
             Vector3 s = WorldScale();
-            return Shape.Sphere(transform.TransformPoint(center), radius * Math.Max(s.x, Math.Max(s.y, s.z)));
+            return Shape.Sphere(transform.position, radius * Math.Max(s.x, Math.Max(s.y, s.z)));
         }
     }
 

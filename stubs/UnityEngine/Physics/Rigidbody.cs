@@ -19,7 +19,6 @@ namespace UnityEngine
 
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
-        public float mass { get; } = 1f;
         public float linearDamping { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; } = CollisionDetectionMode.Discrete;
 
@@ -28,11 +27,11 @@ namespace UnityEngine
         /// <summary>Turning speed in radians per second around the axis it points along.</summary>
         public Vector3 angularVelocity { get { return spin; } set { spin = value; } }
 
-        /// <summary>Impulse adds force/mass to the velocity; Force adds force/mass for this frame's time. Kinematic bodies ignore forces.</summary>
+        /// <summary>Impulse adds the force to the velocity (a mass of 1); Force adds it for this frame's time. Kinematic bodies ignore forces.</summary>
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (isKinematic) return;
-            Vector3 change = force / mass;
+            Vector3 change = force;
             velocity += mode == ForceMode.Impulse ? change : change * Time.deltaTime;
         }
 

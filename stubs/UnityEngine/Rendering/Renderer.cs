@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine, written from this project's calls: not Unity's own code.
-using System;
 
 namespace UnityEngine
 {

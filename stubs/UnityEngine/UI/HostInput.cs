@@ -46,7 +46,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Drags slider to value (the slider clamps it and fires onValueChanged if it changed):
-        /// only while it is active in the hierarchy, enabled and interactable. Returns whether it moved the handle.
+        /// only while it is active in the hierarchy, enabled and interactable. Returns whether the slider took the drag.
         /// </summary>
         public static bool Slide(Slider slider, float value)
         {
