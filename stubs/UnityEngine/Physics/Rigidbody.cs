@@ -31,8 +31,7 @@ namespace UnityEngine
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (isKinematic) return;
-            Vector3 change = force;
-            velocity += mode == ForceMode.Impulse ? change : change * Time.deltaTime;
+            velocity += mode == ForceMode.Impulse ? force : force * Time.deltaTime;
         }
 
         /// <summary>Puts the object at the position at once.</summary>
